@@ -1,0 +1,23 @@
+using Rallanix.Control;
+using Rallanix.Helpers.Base;
+using Rallanix.Helpers.Services;
+using Rallanix.Model.OdooMessageApi;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Rallanix.Helpers.Constants;
+
+namespace Rallanix.Views.DirectPrizes
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class DirectPrizeModalPage : Xamarin.Forms.ContentPage
+    {
+        /// <summary>
+        /// Sets no BindingContext here, so the XAML's Block bindings resolve only once a caller
+        /// assigns one.
+        /// </summary>
+        public DirectPrizeModalPage()
+        {
+        }
+
+    }
+}

@@ -1,0 +1,16 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+using Rallanix.Views.Template.DirectPrize;
+using Rallanix.Resx;
+
+namespace Rallanix.Views.DirectPrizes
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class DirectPrizesListPage : ContentPage
+    {
+        public DirectPrizesListPage()
+        {
+        }
+    }
+}

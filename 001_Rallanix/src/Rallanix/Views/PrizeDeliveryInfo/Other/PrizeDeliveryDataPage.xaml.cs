@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace Rallanix.Views.PrizeDeliveryInfo.Other
+{
+    public partial class PrizeDeliveryDataPage : ContentPage
+    {
+        public PrizeDeliveryDataPage()
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace bravovan.BackOffice.Response
+{
+    /// <summary>
+    /// Response with no fields beyond the base ones, built with base(true).
+    /// </summary>
+    public class ModifyUsernameAndPasswordRP : bravovan.Response
+    {
+        public ModifyUsernameAndPasswordRP() : base(true) { }
+    }
+}

@@ -1,0 +1,51 @@
+#pragma warning disable 1591
+
+namespace Rallanix.Droid {
+	
+	
+	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.2.1.111")]
+	public partial class Resource {
+		
+		public partial class Styleable {
+			
+			private Styleable() {
+			}
+		}
+		
+		public partial class Transition {
+			
+			public const int navigation_transition = 2131886080;
+			
+			static Transition() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Transition() {
+			}
+		}
+		
+		public partial class Xml {
+			
+			public const int file_paths = 2131951616;
+			
+			public const int standalone_badge = 2131951617;
+			
+			public const int standalone_badge_gravity_bottom_end = 2131951618;
+			
+			public const int standalone_badge_gravity_bottom_start = 2131951619;
+			
+			public const int standalone_badge_gravity_top_start = 2131951620;
+			
+			public const int standalone_badge_offset = 2131951621;
+			
+			public const int xamarin_essentials_fileprovider_file_paths = 2131951622;
+			
+			static Xml() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Xml() {
+			}
+		}
+	}
+}
