@@ -1,4 +1,3 @@
-using Rallanix.Business;
 using Rallanix.Common;
 using Rallanix.Configuration;
 using Rallanix.Model.PrizeCatalog;

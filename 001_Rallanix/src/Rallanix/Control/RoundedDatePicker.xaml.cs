@@ -9,11 +9,11 @@ namespace Rallanix.Control
     public partial class CustomDatePicker : ContentView
     {
         #region Declarations
-        public static BindableProperty BorderColorProperty = BindableProperty.Create(nameof(BorderColor), typeof(Color), typeof(RoundedDatePicker), null, BindingMode.TwoWay, propertyChanged: BorderColorPropertyChanged);
-        public static BindableProperty BackgroundColorProperty = BindableProperty.Create(nameof(BackgroundColor), typeof(Color), typeof(RoundedDatePicker),Color.Black, BindingMode.TwoWay, propertyChanged: BackgroundPropertyChanged);
-        public static BindableProperty MaximumDateProperty = BindableProperty.Create(nameof(MaximumDate), typeof(DateTime), typeof(RoundedDatePicker), null, BindingMode.TwoWay, propertyChanged: MaximumDatePropertyChanged);
-        public static BindableProperty MinimumDateProperty = BindableProperty.Create(nameof(MinimumDate), typeof(DateTime), typeof(RoundedDatePicker), null, BindingMode.TwoWay, propertyChanged: MinimumDatePropertyChanged);
-        public static BindableProperty DateProperty = BindableProperty.Create(nameof(Date), typeof(DateTime?), typeof(RoundedDatePicker), null, BindingMode.TwoWay, propertyChanged: DatePropertyChanged);
+        public static BindableProperty BorderColorProperty = BindableProperty.Create(nameof(BorderColor), typeof(Color), typeof(CustomDatePicker), null, BindingMode.TwoWay, propertyChanged: BorderColorPropertyChanged);
+        public static BindableProperty BackgroundColorProperty = BindableProperty.Create(nameof(BackgroundColor), typeof(Color), typeof(CustomDatePicker),Color.Black, BindingMode.TwoWay, propertyChanged: BackgroundPropertyChanged);
+        public static BindableProperty MaximumDateProperty = BindableProperty.Create(nameof(MaximumDate), typeof(DateTime), typeof(CustomDatePicker), null, BindingMode.TwoWay, propertyChanged: MaximumDatePropertyChanged);
+        public static BindableProperty MinimumDateProperty = BindableProperty.Create(nameof(MinimumDate), typeof(DateTime), typeof(CustomDatePicker), null, BindingMode.TwoWay, propertyChanged: MinimumDatePropertyChanged);
+        public static BindableProperty DateProperty = BindableProperty.Create(nameof(Date), typeof(DateTime?), typeof(CustomDatePicker), null, BindingMode.TwoWay, propertyChanged: DatePropertyChanged);
         #endregion Declarations
         public CustomDatePicker()
         {

@@ -14,6 +14,14 @@ using System.Threading.Tasks;
 using FieldsAttrRP = bravovan.CustomerArea.Response.SynchroRP;
 using FieldsAttrRQ = bravovan.CustomerArea.Request.SynchroRQ;
 using Flags = Rallanix.WSClient.Model.Flags;
+using TextEntry = Rallanix.Model.UserRegistration.TextEntry;
+using BirthDateEntry = Rallanix.Model.UserRegistration.BirthDateEntry;
+using PickerEntry = Rallanix.Model.UserRegistration.PickerEntry;
+using ZipCodeEntry = Rallanix.Model.UserRegistration.ZipCodeEntry;
+using PhoneEntry = Rallanix.Model.UserRegistration.PhoneEntry;
+using EmailEntry = Rallanix.Model.UserRegistration.EmailEntry;
+using DocumentEntry = Rallanix.Model.UserRegistration.DocumentEntry;
+using PasswordEntry = Rallanix.Model.UserRegistration.PasswordEntry;
 
 namespace Rallanix.DynamicResources
 {

@@ -40,7 +40,7 @@ namespace Rallanix.Rest
         /// <summary>
         /// Get the Async method with token
         /// </summary>
-        public async Task<T> GetRestServiceDataAsync(string serviceAddress, string serviceName, Dictionary<string, string> request)
+        public async Task<T> GetRestServiceDataAsync(string key, string controller, Dictionary<string, string> queryParameters)
         {
             if (Connectivity.NetworkAccess != NetworkAccess.Internet)
             {
@@ -52,17 +52,17 @@ namespace Rallanix.Rest
 
             var client = new HttpClient();
 
-            UriBuilder builder = new UriBuilder(serviceAddress);
+            UriBuilder builder = new UriBuilder(key);
             // An empty request dictionary makes Aggregate throw InvalidOperationException. Keys
             // and values are joined as given, so they must already be URL-safe.
-            builder.Query = request.Select(x => x.Key + "=" + x.Value).Aggregate((s1, s2) => s1 + "&" + s2);
+            builder.Query = queryParameters.Select(x => x.Key + "=" + x.Value).Aggregate((s1, s2) => s1 + "&" + s2);
 
             var authToken = Encoding.ASCII.GetBytes($"{Rallanix.Configuration.Configuration.Instance.CMSUsername}:{Rallanix.Configuration.Configuration.Instance.CMSPassword}");
             // Basic credentials are "username:password" from Configuration, ASCII-encoded and then
             // Base64-encoded.
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(authToken));
 
-            client.DefaultRequestHeaders.Add("Service-Name", serviceName);
+            client.DefaultRequestHeaders.Add("Service-Name", controller);
             client.DefaultRequestHeaders.Add("Platform-Consumer", "2");
 
             // Error status codes do not throw here, and the body is parsed whatever the status.
@@ -71,7 +71,7 @@ namespace Rallanix.Rest
             string jsonResult = await response.Content.ReadAsStringAsync();
 
 			// For "Menus" every "[]" in the body becomes null, including any inside string values.
-			if (serviceName == "Menus")
+			if (controller == "Menus")
 				jsonResult = jsonResult.Replace("[]", "null");
 
 			T result = JsonConvert.DeserializeObject<T>(jsonResult);

@@ -91,7 +91,7 @@ namespace Rallanix.ViewModels
             PrizesHolder.Instance.CategoryList.Clear();
             PrizesHolder.Instance.CatalogList.Clear();
             // Replacing MainPage discards the shell and its whole navigation stack.
-            Application.Current.MainPage = new NavigationPage(Login.LoginPage);
+            Application.Current.MainPage = new NavigationPage(global::Rallanix.Login.LoginPage);
             Block = false;
         }
         /// <summary>

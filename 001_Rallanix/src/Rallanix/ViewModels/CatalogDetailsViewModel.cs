@@ -1,8 +1,6 @@
 using Rallanix.Model.Main;
 using Rallanix.Model.PrizeCatalog;
 using Rallanix.Resx;
-using Rallanix.ThirdParty;
-using Rallanix.Utils.Path;
 using Rallanix.Views.Template;
 using System.Dynamic;
 using System.Threading.Tasks;

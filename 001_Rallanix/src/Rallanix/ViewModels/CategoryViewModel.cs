@@ -5,6 +5,7 @@ using Rallanix.Model.Entry;
 using Rallanix.Model.PrizeCatalog;
 using Rallanix.WSClient.Model;
 using Xamarin.Forms;
+using PrizeCategory = Rallanix.Model.PrizeCatalog.PrizeCategory;
 
 namespace Rallanix.ViewModels
 {

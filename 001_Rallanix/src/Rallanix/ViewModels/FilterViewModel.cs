@@ -13,6 +13,7 @@ using Rallanix.WSClient.CustomerArea.Request;
 using Rallanix.WSClient.CustomerArea.Response;
 using Rallanix.WSClient.Model;
 using Xamarin.Forms;
+using PrizeCategory = Rallanix.Model.PrizeCatalog.PrizeCategory;
 
 namespace Rallanix.ViewModels
 {

@@ -1,5 +1,3 @@
-using Rallanix.Model.CustomerProfile;
-using Rallanix.Model.SpecialPromotion;
 using System.Windows.Input;
 using Xamarin.Forms;
 

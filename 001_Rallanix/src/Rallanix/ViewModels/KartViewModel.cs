@@ -1,5 +1,4 @@
 using Rallanix.Model.PrizeCatalog;
-using Rallanix.Views.Catalog;
 using Rallanix.Views.Template;
 using System;
 using System.Threading.Tasks;

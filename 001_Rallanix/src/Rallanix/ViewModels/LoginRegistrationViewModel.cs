@@ -15,11 +15,13 @@ using bravovan.BackOffice.Response;
 using Rallanix.WSClient.Model.Enum;
 using Rallanix.WSClient.Model;
 using Rallanix.Model.UserRegistration;
-using Rallanix.Helpers;
 using Rallanix.Model.Entry;
 using Xamarin.Essentials;
 using Rallanix.Views.Template;
 using Rallanix.Common;
+using RadioEntry = Rallanix.Model.UserRegistration.RadioEntry;
+using PickerEntry = Rallanix.Model.UserRegistration.PickerEntry;
+using PasswordEntry = Rallanix.Model.UserRegistration.PasswordEntry;
 
 namespace Rallanix.ViewModels
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using System.Security.Policy;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Rallanix.DynamicResources;
@@ -11,10 +10,7 @@ using Rallanix.Session;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using bravovan.BackOffice.Request;
-using Rallanix.Helpers;
-using Rallanix.WSClient.ApiResponse;
 using Rallanix.WSClient.CustomerArea.Request;
-using static Rallanix.BaseModel.BaseModel;
 
 namespace Rallanix.ViewModels
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Rallanix.BaseModel;
 using Rallanix.DynamicResources;
 using Rallanix.Service;
 using Rallanix.Views.RequestDeleteAccount;

@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
 using Rallanix.WSClient.Model;
+using Promotion = Rallanix.WSClient.Model.Promotion;
 
 namespace Rallanix.ViewModels
 {

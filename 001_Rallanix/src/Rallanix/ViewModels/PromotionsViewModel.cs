@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Rallanix.DynamicResources;
 using Rallanix.Extensions;
-using Rallanix.ViewModels.Widgets;
 using Rallanix.WSClient.CustomerArea.Request;
 using Rallanix.WSClient.Model;
 using MonkeyCache.FileStore;

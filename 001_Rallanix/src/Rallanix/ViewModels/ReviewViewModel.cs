@@ -1,4 +1,3 @@
-using Rallanix.Configuration.API;
 using Rallanix.DynamicResources;
 using Rallanix.Model;
 using Rallanix.Model.Entry;

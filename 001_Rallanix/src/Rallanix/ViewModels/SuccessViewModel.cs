@@ -1,4 +1,3 @@
-using Rallanix.Biometric.Views;
 using System;
 using System.Linq;
 using System.Windows.Input;

@@ -9,7 +9,6 @@ using Rallanix.Model.Profile;
 using Rallanix.Model.Ticket;
 using Rallanix.Resx;
 using Rallanix.Rest;
-using Rallanix.Services;
 using Rallanix.Views.Template;
 using Rallanix.WSClient.CustomerArea.Request;
 using Rallanix.WSClient.CustomerArea.Response;

@@ -15,6 +15,7 @@ using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
+using NumberEntry = Rallanix.Model.Entry.NumberEntry;
 
 namespace Rallanix.ViewModels
 {

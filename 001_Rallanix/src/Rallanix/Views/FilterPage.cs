@@ -6,7 +6,6 @@ using Xamarin.Forms.PlatformConfiguration;
 using System.Runtime.CompilerServices;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Xamarin.CommunityToolkit.Behaviors;
-using Rallanix.Services;
 using Rallanix.Resx;
 
 namespace Rallanix.Views {

@@ -2,7 +2,6 @@ using Rallanix.Control;
 using Rallanix.Model;
 using Rallanix.Model.Entry;
 using Rallanix.Resx;
-using Rallanix.Services.Connectivity;
 using Rallanix.ViewModels.SaleRegistration;
 using Rallanix.Views.Template.Entry;
 using Plugin.Connectivity;

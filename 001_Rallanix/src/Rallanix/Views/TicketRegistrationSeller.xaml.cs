@@ -10,6 +10,12 @@ namespace Rallanix.Views
     {
         public TicketSellerViewModel ViewModel { get; set; }
 
+        // The named elements of the page that InitializeComponent (TicketRegistrationSeller.2)
+        // builds in code.
+        private BaseLayout baseLayout;
+        private Image PageIcon;
+        private Label TitleLabel;
+
         public TicketRegistrationSeller()
         {
             InitializeComponent();

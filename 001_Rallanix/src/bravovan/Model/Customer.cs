@@ -12,6 +12,7 @@ namespace bravovan.Model
     {
         public long Id { get; set; }
         public string Card { get; set; }
+        public string FidelyCode { get; set; }
         public string GarrotorCode { get; set; }
         public string Category { get; set; }
         public short Status { get; set; }

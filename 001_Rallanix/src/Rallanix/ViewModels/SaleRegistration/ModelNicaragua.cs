@@ -1,6 +1,5 @@
 using Rallanix.Common.Converters;
 using Rallanix.DynamicResources;
-using Rallanix.Messages;
 using Rallanix.Model;
 using Rallanix.Model.Entry;
 using Rallanix.Model.SaleRegistration;

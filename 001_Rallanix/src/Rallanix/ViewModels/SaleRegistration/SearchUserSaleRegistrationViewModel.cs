@@ -1,10 +1,8 @@
 using Rallanix.DynamicResources;
 using Rallanix.Extensions;
-using Rallanix.Model.Catalog;
 using Rallanix.Model.Entry;
 using Rallanix.Model.SaleRegistration;
 using Rallanix.Resx;
-using Rallanix.Views.SaleRegistration;
 using Rallanix.Views.Template;
 using Rallanix.WSClient.Model;
 using Rallanix.WSClient.Terminal.Request;

@@ -2,14 +2,10 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
 using Rallanix.Views.Template.Entry;
-using Rallanix.Utils;
 using Rallanix.Control;
 using Sharpnado.Presentation.Forms.CustomViews;
-using Rallanix.Helpers;
 using FFImageLoading.Forms;
 using xf = Xamarin.Forms;
-using Rallanix.Services;
-using static Rallanix.Utils.Constants;
 using Rallanix.Effect;
 
 namespace Rallanix.Views.DirectPrizes

@@ -1,10 +1,6 @@
 using Rallanix.Control;
-using Rallanix.Helpers.Base;
-using Rallanix.Helpers.Services;
-using Rallanix.Model.OdooMessageApi;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Rallanix.Helpers.Constants;
 
 namespace Rallanix.Views.DirectPrizes
 {

@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Rallanix.Views.Template.DirectPrize;
 using Rallanix.Resx;
 
 namespace Rallanix.Views.DirectPrizes

@@ -64,15 +64,15 @@ namespace Rallanix.Views.Template
 
         private void EntryPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == Entry.TextProperty.PropertyName)
+            if (e.PropertyName == Xamarin.Forms.Entry.TextProperty.PropertyName)
             {
                 // Writing back into Text does not loop forever, because setting a bindable
                 // property to the value it already holds raises no change, so the echo from the
                 // entry stops here.
-                this.Text = ((Entry)sender).Text;
+                this.Text = ((Xamarin.Forms.Entry)sender).Text;
                 // This fires for every change of the entry's text, including changes pushed in
                 // through the Text property and the clear button.
-                TextChanged?.Invoke(this, new TextChangeArgs { Text = ((Entry)sender).Text });
+                TextChanged?.Invoke(this, new TextChangeArgs { Text = ((Xamarin.Forms.Entry)sender).Text });
             }
         }
 

@@ -1,5 +1,4 @@
 using System;
-using Rallanix.WSClient.Service;
 
 namespace Rallanix.WSClient.Model
 {

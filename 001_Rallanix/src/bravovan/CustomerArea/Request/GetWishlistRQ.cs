@@ -7,7 +7,7 @@ using Rallanix.WSClient.Model;
 namespace bravovan.CustomerArea.Request
 {
     /// <summary>
-    /// Builds the wishlist request only; no reply parsing is defined here.
+    /// Builds the wishlist request; its reply carries only the answer code.
     /// </summary>
     public class GetWishlistRQ : CustomerAreaRQ<GetWishlistRP>
     {
@@ -29,6 +29,14 @@ namespace bravovan.CustomerArea.Request
                                 </fid:GetWishlistRequest>                  
                             </soapenv:Body>
                         </soapenv:Envelope> ";
+        }
+
+        /// <summary>
+        /// Reached only once the success code was found; the reply carries nothing else.
+        /// </summary>
+        protected override GetWishlistRP HandleResonde(string responseString)
+        {
+            return new GetWishlistRP { AnswerCode = 0 };
         }
     }
 }

@@ -7,7 +7,6 @@ using Rallanix.WSClient.Model;
 using System.Linq;
 using Rallanix.WSClient.Model.Enum;
 using bravovan.CustomerArea.Response;
-using Rallanix.WSClient.Repository;
 using Xamarin.Essentials;
 using Acr.UserDialogs;
 

@@ -37,5 +37,13 @@ namespace bravovan.CustomerArea.Request
                         </soapenv:Body>
                     </soapenv:Envelope>";
         }
+
+        /// <summary>
+        /// Reached only once the success code was found; the reply carries nothing else.
+        /// </summary>
+        protected override PriceSeenRP HandleResonde(string responseString)
+        {
+            return new PriceSeenRP { AnswerCode = 0 };
+        }
     }
 }

@@ -32,5 +32,13 @@ namespace bravovan.CustomerArea.Request
                         </soapenv:Body>
                     </soapenv:Envelope>";
         }
+
+        /// <summary>
+        /// Reached only once the success code was found; the reply carries nothing else.
+        /// </summary>
+        protected override ReSendRecoveryCodeToEmailRP HandleResonde(string responseString)
+        {
+            return new ReSendRecoveryCodeToEmailRP { AnswerCode = 0 };
+        }
     }
 }

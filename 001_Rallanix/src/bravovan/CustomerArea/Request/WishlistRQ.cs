@@ -47,5 +47,13 @@ namespace bravovan.CustomerArea.Request
             return body;
 
         }
+
+        /// <summary>
+        /// Reached only once the success code was found; the reply carries nothing else.
+        /// </summary>
+        protected override WishlistRP HandleResonde(string responseString)
+        {
+            return new WishlistRP { AnswerCode = 0 };
+        }
     }
 }

@@ -6,8 +6,6 @@ using Rallanix.Model.Profile;
 using Rallanix.Model.Ticket;
 using Rallanix.Resx;
 using Rallanix.Session;
-using Rallanix.ViewModels.PrizeStatus;
-using Rallanix.ViewModels.Transaction;
 using Rallanix.Views;
 using Rallanix.Views.Template;
 using Rallanix.WSClient.CustomerArea.Request;

@@ -1,19 +1,9 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Rallanix.ViewModels;
-using Rallanix.Services.Api;
-using Rallanix.Services.Settings;
-using Rallanix.Messages;
-using Rallanix.PopupViews.Alert;
-using Rallanix.PopupViews.Loading;
 using Xamarin.Essentials;
-using Rallanix.Services.Language;
-using Rallanix.Helpers;
-using Rallanix.Models;
-using Rallanix.Services.Geolocator;
 using Plugin.Media.Abstractions;
 using Plugin.Media;
-using Rallanix.PopupViews.Menu;
 using Acr.UserDialogs;
 using Newtonsoft.Json;
 

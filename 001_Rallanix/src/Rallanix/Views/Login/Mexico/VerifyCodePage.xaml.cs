@@ -1,8 +1,5 @@
 using Rallanix.Control;
-using Rallanix.Control.VersionControl;
-using Rallanix.Helpers;
 using Rallanix.Resx;
-using Rallanix.Services.UserServices;
 using Rallanix.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -13,6 +13,7 @@ using bravovan;
 using bravovan.BackOffice;
 using bravovan.CustomerArea.Response;
 using bravovan.Model;
+using ModifyCustomerRP = Rallanix.WSClient.BackOffice.Response.ModifyCustomerRP;
 
 namespace Rallanix.WSClient.BackOffice.Request
 {

@@ -1,5 +1,4 @@
 using bravovan.CustomerArea;
-using bravovan.Helper;
 using System;
 using bravovan.Model;
 using System.Linq;
