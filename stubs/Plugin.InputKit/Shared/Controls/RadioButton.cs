@@ -1,5 +1,5 @@
 // Stand-in for the Xamarin.Forms.InputKit package (Plugin.InputKit): the RadioButton. A tap checks
-// it, runs ClickCommand with CommandParameter and raises Clicked; the enclosing
+// it, raises Clicked and runs ClickCommand with CommandParameter; the enclosing
 // RadioButtonGroupView unchecks the others.
 using System;
 using System.Windows.Input;
@@ -53,10 +53,12 @@ namespace Plugin.InputKit.Shared.Controls
             if (!IsEnabled || !ParentsEnabled())
                 return;
             IsChecked = true;
+            // Clicked goes before the command: RadioFormView compares the clicked value with the
+            // field's value, which its ClickCommand then overwrites.
+            Clicked?.Invoke(this, EventArgs.Empty);
             var command = ClickCommand;
             if (command != null && command.CanExecute(CommandParameter))
                 command.Execute(CommandParameter);
-            Clicked?.Invoke(this, EventArgs.Empty);
         }
 
         bool ParentsEnabled()
