@@ -3,7 +3,6 @@
 namespace Rallanix.Droid {
 	
 	
-	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.2.1.111")]
 	public partial class Resource {
 		
 		public partial class Styleable {

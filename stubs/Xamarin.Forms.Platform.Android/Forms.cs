@@ -27,6 +27,9 @@ namespace Xamarin.Forms
                 Device.Info = new HeadlessDeviceInfo();
                 Device.SetIdiom(TargetIdiom.Phone);
                 DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
+                // Loaded before the registrations scan the assemblies: it registers the XAML
+                // resource loader that merged ResourceDictionary sources use.
+                System.GC.KeepAlive(typeof(Xaml.Extensions).Assembly);
                 Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
                 Dialogs.Install();
                 IsInitialized = true;

@@ -18,6 +18,8 @@ using System.Threading.Tasks;
 using System.Globalization;
 using System;
 
+[assembly: XamlCompilation(XamlCompilationOptions.Compile)]
+
 namespace Rallanix
 {
     /// <summary>
@@ -127,7 +129,8 @@ namespace Rallanix
                 {
                     Task.Run(async () =>
                     {
-                        await Principal.InitSession(false);
+                        if (!await Principal.InitSession(false))
+                            return;
                         Cart.Current.Items = Cart.Current.Items;
                         Device.BeginInvokeOnMainThread(() => ((AppShell)Shell.Current).RegisterDynamicMenu());
                     }).Wait();

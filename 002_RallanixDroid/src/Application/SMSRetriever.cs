@@ -44,9 +44,9 @@ namespace Rallanix.Droid.Application
                     {
 
                         var message = (string)extras.Get("com.google.android.gms.auth.api.phone.EXTRA_SMS_MESSAGE");
-                        // Sends the whole message text, with PhoneService.ViewModel as sender, so
+                        // Sends the code found in the message, with PhoneService.ViewModel as sender, so
                         // subscribers must match that sender and "ReceiveMessage".
-                        MessagingCenter.Send(PhoneService.ViewModel, "ReceiveMessage", message);
+                        MessagingCenter.Send(PhoneService.ViewModel, "ReceiveMessage", GetCode(message));
                         break;
                     }
 

@@ -1,0 +1,111 @@
+using AndroidHost;
+using Backend;
+using Rallanix.ViewModels;
+using Xamarin.Forms;
+
+namespace Rallanix.Tests;
+
+[CollectionDefinition(Name)]
+public class AppCollection : ICollectionFixture<AppFixture>
+{
+    public const string Name = "app";
+}
+
+/// <summary>
+/// One backend replacement (in-process, on the configured loopback port) and one app started
+/// through the device stand-in's launcher, shared by every test.
+/// </summary>
+public sealed class AppFixture : IAsyncLifetime
+{
+    public const string CustomerDocument = "0011505900001A";
+    public const string CustomerPassword = "Cliente123";
+    public const string SellerDocument = "0012003850002B";
+    public const string SellerPassword = "Vendedor123";
+
+    private Microsoft.AspNetCore.Builder.WebApplication backend;
+
+    public Launcher Launcher { get; private set; }
+
+    public async Task InitializeAsync()
+    {
+        Environment.SetEnvironmentVariable("RALLANIX_DATA_DIR",
+            Path.Combine(Path.GetTempPath(), "rallanix-tests-" + Guid.NewGuid().ToString("N")));
+        await StartBackendAsync();
+        Launcher = await Launcher.StartAsync();
+    }
+
+    public async Task DisposeAsync() => await StopBackendAsync();
+
+    public async Task StartBackendAsync() => backend ??= await BackendServer.StartAsync();
+
+    public async Task StopBackendAsync()
+    {
+        if (backend == null) return;
+        await backend.StopAsync();
+        await backend.DisposeAsync();
+        backend = null;
+    }
+
+    public Task<T> Main<T>(Func<T> action) => Launcher.RunOnMainThreadAsync(action);
+
+    public Task Main(Func<Task> action) => Launcher.RunOnMainThreadAsync(action);
+
+    public Task Main(Action action) => Launcher.RunOnMainThreadAsync(action);
+
+    /// <summary>Waits (bounded) until the condition holds on the main thread.</summary>
+    public async Task WaitFor(Func<bool> condition, string what, int seconds = 30)
+    {
+        Assert.True(await Launcher.WaitUntilAsync(condition, TimeSpan.FromSeconds(seconds)), "Timed out waiting for " + what);
+    }
+
+    /// <summary>The page on screen (a modal one when open).</summary>
+    public Task<Page> Shown() => Launcher.GetShownPageAsync();
+
+    public async Task<T> WaitForPage<T>(int seconds = 30) where T : Page
+    {
+        await WaitFor(() => Current() is T, typeof(T).Name, seconds);
+        return (T)await Shown();
+    }
+
+    private Page Current()
+    {
+        var app = Launcher.App;
+        var modal = app.MainPage?.Navigation.ModalStack.LastOrDefault();
+        if (modal != null) return Unwrap(modal);
+        return Unwrap(app.MainPage);
+    }
+
+    private static Page Unwrap(Page page) => page switch
+    {
+        Shell shell => shell.CurrentPage,
+        NavigationPage navigation => navigation.CurrentPage,
+        _ => page
+    };
+
+    /// <summary>Logs out through the side menu's command when a session is open.</summary>
+    public async Task LogoutAsync()
+    {
+        if (await Main(() => Launcher.App.MainPage is Shell))
+            await Main(() => AppShellViewModel.Instance.CloseSession());
+        await WaitForPage<Views.Login.EntryPage>();
+    }
+
+    /// <summary>Logs in as a user would: the document on the login page, then the password.</summary>
+    public async Task LoginAsync(string document, string password)
+    {
+        await LogoutAsync();
+        var entry = await WaitForPage<Views.Login.EntryPage>();
+        await Main(() =>
+        {
+            entry.ViewModel.Username.Value = document;
+            entry.ViewModel.LoginCommand.Execute(null);
+        });
+        var passwordPage = await WaitForPage<Views.Login.PasswordPage>();
+        await Main(() =>
+        {
+            passwordPage.ModelView.Password.Value = password;
+            passwordPage.ModelView.LoginCommand.Execute(null);
+        });
+        await WaitFor(() => Launcher.App.MainPage is Shell && Shell.Current?.CurrentPage is Views.MainPage, "the home page");
+    }
+}
