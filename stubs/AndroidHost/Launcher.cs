@@ -50,11 +50,12 @@ public sealed class Launcher
             Exception failure = null;
             Action<Exception> onFailure = ex => failure ??= ex;
             Looper.UnhandledException += onFailure;
+            var previous = HeadlessWindow.Current;
             try
             {
                 await ActivityThread.Start(intent);
                 var limit = DateTime.UtcNow + (timeout ?? TimeSpan.FromSeconds(60));
-                while (!(HeadlessWindow.Current is { Started: true } window && window.Application.MainPage != null))
+                while (!(HeadlessWindow.Current is { Started: true } window && window != previous && window.Application.MainPage != null))
                 {
                     if (failure != null)
                     {
@@ -79,6 +80,34 @@ public sealed class Launcher
         {
             gate.Release();
         }
+    }
+
+    /// <summary>
+    /// Starts the app again as a device does after its process was killed: the task's activities
+    /// are gone and the launcher intent loads a new App (settings and stored data are kept).
+    /// </summary>
+    public static async Task<Launcher> RestartAsync(TimeSpan? timeout = null)
+    {
+        await gate.WaitAsync();
+        try
+        {
+            if (running != null)
+            {
+                await running.RunOnMainThreadAsync(() =>
+                {
+                    foreach (var activity in ActivityThread.Activities)
+                    {
+                        activity.Finish();
+                    }
+                });
+            }
+            running = null;
+        }
+        finally
+        {
+            gate.Release();
+        }
+        return await StartAsync(timeout);
     }
 
     public Task<T> RunOnMainThreadAsync<T>(Func<Task<T>> action)

@@ -49,6 +49,14 @@ public partial class Soap
 
     public string Handle(string svc, string body)
     {
+        // The service and namespaces of the request being answered are kept in fields, so one
+        // request is handled at a time.
+        lock (st.Lock)
+            return HandleLocked(svc, body);
+    }
+
+    string HandleLocked(string svc, string body)
+    {
         service = svc;
         var doc = XDocument.Parse(body);
         var op = doc.Root.Descendants(Env + "Body").Elements().First();
@@ -60,25 +68,22 @@ public partial class Soap
         N2 = learnedNs2.TryGetValue(svc, out var n2) ? n2 : DeriveNs2(svc, N.NamespaceName);
         string name = op.Name.LocalName;
         string resp = name.EndsWith("Request") ? name[..^7] + "Response" : name + "Response";
-        lock (st.Lock)
+        try
         {
-            try
+            var content = svc switch
             {
-                var content = svc switch
-                {
-                    "CustomerArea" => CustomerArea(name, op),
-                    "Terminal" => Terminal(name, op),
-                    "BackOffice" => BackOffice(name, op),
-                    _ => Alliances(name, op),
-                };
-                return Wrap(resp, content);
-            }
-            catch (Fail f)
-            {
-                if (svc == "Alliances")
-                    return Wrap(resp, new object[] { new XElement("answerCode", f.Code), new XElement("textoError", Codes[f.Code]) });
-                return Wrap(resp, new object[] { E("answerCode", f.Code) });
-            }
+                "CustomerArea" => CustomerArea(name, op),
+                "Terminal" => Terminal(name, op),
+                "BackOffice" => BackOffice(name, op),
+                _ => Alliances(name, op),
+            };
+            return Wrap(resp, content);
+        }
+        catch (Fail f)
+        {
+            if (svc == "Alliances")
+                return Wrap(resp, new object[] { new XElement("answerCode", f.Code), new XElement("textoError", Codes[f.Code]) });
+            return Wrap(resp, new object[] { E("answerCode", f.Code) });
         }
     }
 

@@ -1,7 +1,8 @@
 // Stand-in for the Xamarin.Essentials package: Connectivity. The state starts as Internet.
 // Device hook: Connectivity.SetNetworkAccess(NetworkAccess) is the one public call through which the
-// device stand-in (host or tests) changes it; on a change it raises ConnectivityChanged, which the
-// Plugin.Connectivity stand-in follows to raise its own event.
+// device stand-in (host or tests) changes it; on a change it raises ConnectivityChanged on the main
+// thread, as a device's connectivity broadcast arrives, and the Plugin.Connectivity stand-in follows it
+// to raise its own event.
 using System;
 using System.Collections.Generic;
 
@@ -44,7 +45,7 @@ namespace Xamarin.Essentials
                     return;
                 access = value;
             }
-            ConnectivityChanged?.Invoke(null, new ConnectivityChangedEventArgs(value));
+            MainThread.BeginInvokeOnMainThread(() => ConnectivityChanged?.Invoke(null, new ConnectivityChangedEventArgs(value)));
         }
     }
 }

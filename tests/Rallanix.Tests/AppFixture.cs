@@ -46,6 +46,21 @@ public sealed class AppFixture : IAsyncLifetime
         backend = null;
     }
 
+    /// <summary>
+    /// Starts the program again as after its process was killed: what it held in memory (profile,
+    /// menus, customer-area token) is gone, the kept settings and files stay.
+    /// </summary>
+    public async Task RestartAsync()
+    {
+        await Main(() =>
+        {
+            Model.Profile.CustomerProfile.Instance.CleanCustomer();
+            Model.Session.DynamicMenu.Current.CleanMenuOptions();
+            DynamicResources.TokenResource.Instance.ClearCustomerAreaToken();
+        });
+        Launcher = await Launcher.RestartAsync();
+    }
+
     public Task<T> Main<T>(Func<T> action) => Launcher.RunOnMainThreadAsync(action);
 
     public Task Main(Func<Task> action) => Launcher.RunOnMainThreadAsync(action);
@@ -86,7 +101,13 @@ public sealed class AppFixture : IAsyncLifetime
     public async Task LogoutAsync()
     {
         if (await Main(() => Launcher.App.MainPage is Shell))
+        {
+            // As a user, only once the home page has loaded.
+            await Launcher.WaitUntilAsync(() => Shell.Current?.CurrentPage is not Views.MainPage home || HomeLoaded(home), TimeSpan.FromSeconds(10));
             await Main(() => AppShellViewModel.Instance.CloseSession());
+        }
+        else // a page a test left on the login stack goes back, as the user's back button does
+            await Main(() => Launcher.App.MainPage is NavigationPage n && n.StackDepth > 1 ? n.PopToRootAsync(false) : Task.CompletedTask);
         await WaitForPage<Views.Login.EntryPage>();
     }
 
@@ -106,6 +127,9 @@ public sealed class AppFixture : IAsyncLifetime
             passwordPage.ModelView.Password.Value = password;
             passwordPage.ModelView.LoginCommand.Execute(null);
         });
-        await WaitFor(() => Launcher.App.MainPage is Shell && Shell.Current?.CurrentPage is Views.MainPage, "the home page");
+        await WaitFor(() => Launcher.App.MainPage is Shell && Shell.Current?.CurrentPage is Views.MainPage home && HomeLoaded(home), "the home page");
     }
+
+    /// <summary>The home page has loaded once its greeting is set and its busy overlay is gone.</summary>
+    private static bool HomeLoaded(Views.MainPage home) => home.ViewModel.Name != null && !home.ViewModel.Block;
 }

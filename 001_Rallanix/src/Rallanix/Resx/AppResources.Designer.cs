@@ -84,7 +84,7 @@ namespace Rallanix.Resx {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Jhon, welcome to Rallanix rewards.
+        ///   Looks up a localized string similar to {0}, welcome to Rallanix rewards.
         /// </summary>
         internal static string HelloName {
             get {

@@ -90,6 +90,7 @@ namespace Rallanix.ViewModels
             PrizesHolder.Instance.PrizesComplete.Clear();
             PrizesHolder.Instance.CategoryList.Clear();
             PrizesHolder.Instance.CatalogList.Clear();
+            PrizesHolder.Instance.PrizeNameList.Clear();
             // Replacing MainPage discards the shell and its whole navigation stack.
             Application.Current.MainPage = new NavigationPage(global::Rallanix.Login.LoginPage);
             Block = false;

@@ -7,6 +7,10 @@ namespace Rallanix.Views
 {
     public partial class TicketRegistrationSeller : ContentPage
     {
+        // The app's colours and styles live in merged Source dictionaries, which the Resources
+        // indexer does not search (it throws); TryGetValue does.
+        private static object Resource(string key) => App.Current.Resources.TryGetValue(key, out var value) ? value : null;
+
         /// <summary>
         /// Builds the page in code: a header bar in row 0 and the seller form in the star-sized row
         /// 1, wrapped in a ScrollView inside BaseLayout.
@@ -29,7 +33,7 @@ namespace Rallanix.Views
                             new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) }
                         },
                         Padding = new Thickness(10),
-                        BackgroundColor = (Color)App.Current.Resources["Secondary"]
+                        BackgroundColor = (Color)Resource("Secondary")
                     };
 
             var image =
@@ -45,7 +49,7 @@ namespace Rallanix.Views
             var label =
                     new Label {
                         StyleId = "TitleLabel",
-                        Style = App.Current.Resources["ParagraphBold"] as Style,
+                        Style = Resource("ParagraphBold") as Style,
                         Text = Resx.AppResources.TicketRegistration,
                         TextColor = Color.White,
                         HorizontalOptions = LayoutOptions.StartAndExpand,
@@ -110,7 +114,7 @@ namespace Rallanix.Views
                                     HorizontalOptions = LayoutOptions.Center,
                                     WidthRequest = 180,
                                     HeightRequest = 180,
-                                    BackgroundColor = (Color)App.Current.Resources["BackGroundGray"],
+                                    BackgroundColor = (Color)Resource("BackGroundGray"),
                                     Margin = new Thickness(15),
                                     IsClippedToBounds = true
                                 };
@@ -143,8 +147,8 @@ namespace Rallanix.Views
                                     HorizontalTextAlignment = TextAlignment.Center,
                                     VerticalOptions = LayoutOptions.End,
                                     Margin = new Thickness(0, 0, 0, 15),
-                                    Style = App.Current.Resources["Paragraph"] as Style,
-                                    TextColor = (Color)App.Current.Resources["CameraGray"],
+                                    Style = Resource("Paragraph") as Style,
+                                    TextColor = (Color)Resource("CameraGray"),
                                     HorizontalOptions = LayoutOptions.CenterAndExpand
                                 };
 
@@ -176,8 +180,8 @@ namespace Rallanix.Views
             var titleRegisterTicket =
                                 new Label {
                                     Text = Resx.AppResources.TakePhoto,
-                                    Style = App.Current.Resources["Paragraph2"] as Style,
-                                    TextColor = (Color)App.Current.Resources["Gray2"]
+                                    Style = Resource("Paragraph2") as Style,
+                                    TextColor = (Color)Resource("Gray2")
                             };
             Grid.SetRow(titleRegisterTicket, 1);
             gridSeller.Children.Add(titleRegisterTicket);
@@ -188,9 +192,9 @@ namespace Rallanix.Views
             var dateOfPurchase =
                                 new Template.Entry.CustomDateFormView {
                                     Margin = new Thickness(15, 0),
-                                    LabelColor = (Color)App.Current.Resources["Gray2"],
-                                    FieldColor = (Color)App.Current.Resources["ButtonGray"],
-                                    AlertMessageColor = (Color)App.Current.Resources["Secondary"]
+                                    LabelColor = (Color)Resource("Gray2"),
+                                    FieldColor = (Color)Resource("ButtonGray"),
+                                    AlertMessageColor = (Color)Resource("Secondary")
                                 };
             // Each form view gets the whole field object plus its Value and ShowRequired members,
             // so the view model field must expose both properties for the label, input and
@@ -208,9 +212,9 @@ namespace Rallanix.Views
             var branchFormView =
                             new Template.Entry.PickerSearchFormView {
                                 Margin = new Thickness(15, 0),
-                                LabelColor = (Color)App.Current.Resources["Gray2"],
-                                FieldColor = (Color)App.Current.Resources["ButtonGray"],
-                                AlertMessageColor = (Color)App.Current.Resources["Secondary"]
+                                LabelColor = (Color)Resource("Gray2"),
+                                FieldColor = (Color)Resource("ButtonGray"),
+                                AlertMessageColor = (Color)Resource("Secondary")
                             };
             // Items come from Branches and the choice is written to Branch.Value; the selected
             // item should be one of the Branches items.
@@ -226,9 +230,9 @@ namespace Rallanix.Views
             var ticketNumberFormView =
                             new Template.Entry.EntryFormView {
                                 Margin = new Thickness(15, 0),
-                                LabelColor = (Color)App.Current.Resources["Gray2"],
-                                FieldColor = (Color)App.Current.Resources["ButtonGray"],
-                                AlertMessageColor = (Color)App.Current.Resources["Secondary"]
+                                LabelColor = (Color)Resource("Gray2"),
+                                FieldColor = (Color)Resource("ButtonGray"),
+                                AlertMessageColor = (Color)Resource("Secondary")
                             };
             ticketNumberFormView.SetBinding(Template.Entry.EntryFormView.FieldProperty, "TicketNumber");
             ticketNumberFormView.SetBinding(Template.Entry.EntryFormView.TextProperty, "TicketNumber.Value");
@@ -262,7 +266,7 @@ namespace Rallanix.Views
             var titleProduct =
                         new Label {
                             Text = "Producto participante",
-                            Style = App.Current.Resources["Paragraph2"] as Style
+                            Style = Resource("Paragraph2") as Style
                         };
             Grid.SetRow(titleProduct, 0);
             Grid.SetColumnSpan(titleProduct, 2);
@@ -271,9 +275,9 @@ namespace Rallanix.Views
 
             var productFiltered =
                         new Template.Entry.PickerSearchFormView {
-                            LabelColor = (Color)App.Current.Resources["Gray2"],
-                            FieldColor = (Color)App.Current.Resources["ButtonGray"],
-                            AlertMessageColor = (Color)App.Current.Resources["Secondary"]
+                            LabelColor = (Color)Resource("Gray2"),
+                            FieldColor = (Color)Resource("ButtonGray"),
+                            AlertMessageColor = (Color)Resource("Secondary")
                         };
             // The product picker follows the same field pattern as Branch, using Products and
             // Product.Value.
@@ -288,9 +292,9 @@ namespace Rallanix.Views
 
             var productCode =
                         new Template.Entry.EntryFormView {
-                            LabelColor = (Color)App.Current.Resources["Gray2"],
-                            FieldColor = (Color)App.Current.Resources["ButtonGray"],
-                            AlertMessageColor = (Color)App.Current.Resources["Secondary"]
+                            LabelColor = (Color)Resource("Gray2"),
+                            FieldColor = (Color)Resource("ButtonGray"),
+                            AlertMessageColor = (Color)Resource("Secondary")
                         };
             // Code and quantity share row 2, one per equal-width column.
             productCode.SetBinding(Template.Entry.EntryFormView.FieldProperty, "ProductNumber");
@@ -303,9 +307,9 @@ namespace Rallanix.Views
 
             var productQuantity =
                         new Template.Entry.EntryFormView {
-                            LabelColor = (Color)App.Current.Resources["Gray2"],
-                            FieldColor = (Color)App.Current.Resources["ButtonGray"],
-                            AlertMessageColor = (Color)App.Current.Resources["Secondary"]
+                            LabelColor = (Color)Resource("Gray2"),
+                            FieldColor = (Color)Resource("ButtonGray"),
+                            AlertMessageColor = (Color)Resource("Secondary")
                         };
             productQuantity.SetBinding(Template.Entry.EntryFormView.FieldProperty, "ProductAmount");
             productQuantity.SetBinding(Template.Entry.EntryFormView.TextProperty, "ProductAmount.Value");
@@ -323,9 +327,9 @@ namespace Rallanix.Views
                                 HorizontalOptions = LayoutOptions.Center,
                                 VerticalOptions = LayoutOptions.Center,
                                 Text = " Añadir producto",
-                                Style = App.Current.Resources["ParagraphBold2"] as Style,
-                                BackgroundColor = (Color)App.Current.Resources["Primary"],
-                                BorderColor = (Color)App.Current.Resources["Primary"],
+                                Style = Resource("ParagraphBold2") as Style,
+                                BackgroundColor = (Color)Resource("Primary"),
+                                BorderColor = (Color)Resource("Primary"),
                                 HeightRequest =
                                                 (Device.RuntimePlatform == Device.iOS)
                                                 ? 35
@@ -350,8 +354,8 @@ namespace Rallanix.Views
                         new Label {
                             Text = "Resumen",
                             Margin = new Thickness(15, 0),
-                            TextColor = (Color)App.Current.Resources["Gray2"],
-                            Style = App.Current.Resources["Paragraph2"] as Style
+                            TextColor = (Color)Resource("Gray2"),
+                            Style = Resource("Paragraph2") as Style
                         };
 
             #region header resume
@@ -367,19 +371,19 @@ namespace Rallanix.Views
             headerResume.Children.Add(
                         new Label {
                             Text = "Código - Descripción",
-                            Style = App.Current.Resources["ParagraphBold3"] as Style,
+                            Style = Resource("ParagraphBold3") as Style,
                         }, 0, 0);
             headerResume.Children.Add(
                         new Label {
                             Text = "Cant.",
                             HorizontalOptions = LayoutOptions.Center,
-                            Style = App.Current.Resources["ParagraphBold3"] as Style,
+                            Style = Resource("ParagraphBold3") as Style,
                         }, 1, 0);
             headerResume.Children.Add(
                         new Label {
                             Text = "Costo Unit.",
                             HorizontalOptions = LayoutOptions.Center,
-                            Style = App.Current.Resources["ParagraphBold3"] as Style,
+                            Style = Resource("ParagraphBold3") as Style,
                         }, 2, 0);
             #endregion
 
@@ -403,19 +407,19 @@ namespace Rallanix.Views
             lastRow.Children.Add(
                         new Label {
                             Text = "-",
-                            Style = App.Current.Resources["ParagraphBold3"] as Style,
+                            Style = Resource("ParagraphBold3") as Style,
                         }, 0, 0);
             lastRow.Children.Add(
                         new Label {
                             Text = "-",
                             HorizontalOptions = LayoutOptions.Center,
-                            Style = App.Current.Resources["ParagraphBold3"] as Style,
+                            Style = Resource("ParagraphBold3") as Style,
                         }, 1, 0);
             lastRow.Children.Add(
                         new Label {
                             Text = "-",  
                             HorizontalOptions = LayoutOptions.Center,
-                            Style = App.Current.Resources["ParagraphBold3"] as Style,
+                            Style = Resource("ParagraphBold3") as Style,
                         }, 2, 0);
             #endregion
 
@@ -446,11 +450,11 @@ namespace Rallanix.Views
                                 new ColumnDefinition { Width = new GridLength(.1,   GridUnitType.Star) }
                             }
                         };
-                var label1 = new Label { Style = App.Current.Resources["ParagraphBold3"] as Style, };
+                var label1 = new Label { Style = Resource("ParagraphBold3") as Style, };
                 label1.SetBinding(Label.TextProperty, "Code");
-                var label2 = new Label { Style = App.Current.Resources["ParagraphBold3"] as Style, HorizontalOptions = LayoutOptions.Center,};
+                var label2 = new Label { Style = Resource("ParagraphBold3") as Style, HorizontalOptions = LayoutOptions.Center,};
                 label2.SetBinding(Label.TextProperty, "Amount");
-                var label3 = new Label { Style = App.Current.Resources["ParagraphBold3"] as Style, HorizontalOptions = LayoutOptions.Center,};
+                var label3 = new Label { Style = Resource("ParagraphBold3") as Style, HorizontalOptions = LayoutOptions.Center,};
                 // The third column is headed "Costo Unit." and bound to PcPriceD2c; the text is
                 // shown as the item formats it.
                 label3.SetBinding(Label.TextProperty, "PcPriceD2c");
@@ -464,7 +468,7 @@ namespace Rallanix.Views
                             Spacing = 0,
                             Children = {
                                 new Xamarin.Forms.Shapes.Line {
-                                    BackgroundColor = (Color)App.Current.Resources["ARGYellow"],
+                                    BackgroundColor = (Color)Resource("ARGYellow"),
                                     HeightRequest = 2,
                                 }
                             }
@@ -486,11 +490,11 @@ namespace Rallanix.Views
                                     Margin = new Thickness(0,0,0,20),
                                     Children = {
                                         new Xamarin.Forms.Shapes.Line {
-                                            BackgroundColor = (Color)App.Current.Resources["ARGYellow"],
+                                            BackgroundColor = (Color)Resource("ARGYellow"),
                                             HeightRequest = 2,
                                         },
                                         new StackLayout {
-                                            BackgroundColor = (Color)App.Current.Resources["BackGroundGray"],
+                                            BackgroundColor = (Color)Resource("BackGroundGray"),
                                             Padding = new Thickness(15),
                                             Children = {
                                                 headerResume,
@@ -499,7 +503,7 @@ namespace Rallanix.Views
                                             }
                                         },
                                         new Xamarin.Forms.Shapes.Line {
-                                            BackgroundColor = (Color)App.Current.Resources["ARGYellow"],
+                                            BackgroundColor = (Color)Resource("ARGYellow"),
                                             HeightRequest = 2,
                                         }
                                     }
@@ -519,9 +523,9 @@ namespace Rallanix.Views
                             HeightRequest = 40,
                             WidthRequest =  200,
                             Text = Resx.AppResources.SendData,
-                            Style = App.Current.Resources["ParagraphBold2"] as Style,
-                            BackgroundColor = (Color)App.Current.Resources["Primary"],
-                            BorderColor = (Color)App.Current.Resources["Primary"],
+                            Style = Resource("ParagraphBold2") as Style,
+                            BackgroundColor = (Color)Resource("Primary"),
+                            BorderColor = (Color)Resource("Primary"),
                         };
             // Last row (7); the button sends through UploadFileCommand from the binding context.
             Grid.SetRow(btnSaveInfo, 7);

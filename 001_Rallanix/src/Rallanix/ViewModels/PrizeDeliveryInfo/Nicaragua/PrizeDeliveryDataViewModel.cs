@@ -113,8 +113,7 @@ namespace Rallanix.ViewModels.PrizeDeliveryInfo.Nicaragua
                 ShippingInformation = await ShippingInfo()
             };
 
-            // Every cart line is tagged with the same selected branch id, even in address mode,
-            // where Branch.Value may be unset.
+            // Every cart line is tagged with the selected branch id; address mode sends none.
             foreach (var prize in Cart.Current.Items)
             {
                 var exPrize = new ExchangeablePrize
@@ -124,7 +123,7 @@ namespace Rallanix.ViewModels.PrizeDeliveryInfo.Nicaragua
                     Quantity = prize.Quantity,
                     PointUse = prize.Prize.Points * prize.Quantity,
                     CatalogId = prize.Prize.CatalogId,
-                    ShopId = Branch.Value.GetSelectedId()
+                    ShopId = ShowAddress ? (long?)null : Branch.Value.GetSelectedId()
                 };
                 request.ExchangeablePrizes.Add(exPrize);
             }

@@ -233,7 +233,7 @@ namespace Rallanix.Views.Template.Entry
         returnType: typeof(IEnumerable<IPickerObjectSelected>),
         declaringType: typeof(PickerSearchFormView),
         defaultValue: default(IEnumerable<IPickerObjectSelected>),
-        defaultBindingMode: BindingMode.OneWayToSource,
+        defaultBindingMode: BindingMode.OneWay,
         propertyChanged: OnItemsSourceChanged);
 
         private static void OnItemsSourceChanged(BindableObject bindable, object oldValue, object newValue)

@@ -1,0 +1,231 @@
+using System.Reflection;
+using System.Text.Json;
+using Backend;
+using Rallanix.DynamicResources;
+using Rallanix.ViewModels;
+using Rallanix.ViewModels.SaleRegistration;
+using Rallanix.Views;
+using Rallanix.Views.Template.Entry;
+using Rallanix.WSClient.Terminal.Request;
+using Xamarin.Forms;
+
+namespace Rallanix.Tests;
+
+/// <summary>Jobs 35-38: the seller registers a customer, a sale, a purchase ticket and a ticket with products.</summary>
+[Collection(AppCollection.Name)]
+public class SellerTests(AppFixture app)
+{
+    [Fact]
+    public async Task SellerRegistersACustomerFoundThenByTheTerminal()
+    {
+        var page = await OpenAsSeller<CustomerRegistrationPage>("customer_registration");
+        var vm = page.ViewModel;
+        await app.WaitFor(() => vm.ShowView && !vm.Block && vm.States.Count > 0, "the registration form");
+        Assert.Equal(3, await app.Main(() => vm.Branches.Count));
+
+        string document = NewDocument();
+        await app.Main(() =>
+        {
+            var d = vm.CustomerData;
+            d.Branch.Value = vm.Branches.First(b => b.Id == 2);
+            d.DNI.Value = document;
+            d.Name.Value = "Julio";
+            d.Lastname.Value = "Sequeira";
+            d.TermsAndContitions.Value = true;
+            d.DateOfBirth.Value = new DateTime(1988, 2, 3);
+            d.Address.Value = "Calle Real 5";
+            d.State.Value = vm.States.First(s => s.Id == 2);
+            d.MobileNumber.Value = "8" + document[..7];
+            d.DynamicFields[0].Value = d.DynamicFields[0].Options.First(o => o.GetSelectedId() == 102);
+            d.DynamicFields[1].Value = d.DynamicFields[1].Options.First(o => o.GetSelectedId() == 121);
+        });
+        await app.WaitFor(() => !vm.Block && vm.Delegations.Count > 0, "the cities of the state");
+        await app.Main(() => vm.CustomerData.Delegation.Value = vm.Delegations.First(s => s.Id == 201));
+        await app.WaitFor(() => !vm.Block, "the neighbourhoods");
+        await app.Main(() => vm.SaveCommand.Execute(null));
+        var success = await app.WaitForPage<SuccessPage>();
+        Assert.Equal(R("RegisterSuccess"), await app.Main(() => ((SuccessViewModel)success.BindingContext).Title));
+
+        var created = Customer(document);
+        Assert.StartsWith("505", created.Card);
+        Assert.Equal(2, created.RegistrationShopId);
+        var found = await new SearchCustomerByIdentityCardRQ { SessionID = await TokenResource.Instance.Terminal(), IdentityCard = document }.Send();
+        Assert.Equal(created.Card, Assert.Single(found.CustomerList).Card);
+    }
+
+
+    [Fact]
+    public async Task SellerRegistersASaleAndTheCustomerEarnsThePoints()
+    {
+        var customer = NewFinalUser();
+        double before = customer.PointsCharged;
+        var page = await OpenAsSeller<SaleRegistrationPage>("sale_registration");
+        var vm = (SearchUserSaleRegistrationViewModel)page.BindingContext;
+        await Type(page, 0, NewDocument());
+        await app.Main(() => vm.SearchCommand.Execute(null));
+        await WaitForToast(vm, R("UserForSaleNotFound"));
+
+        await Type(page, 1, customer.Name + " " + customer.Surname);
+        await app.Main(() => vm.SearchCommand.Execute(null));
+        await app.WaitFor(() => vm.SelectUser && vm.UserRadio?.Options.Count == 1, "the customers found");
+        await app.Main(() => { vm.UserRadio.ChangeValue(vm.UserRadio.Options[0].Value); vm.SendCommand.Execute(null); });
+        var info = (await app.WaitForPage<SaleRegistrationInfoPage>()).ViewModel;
+        await app.WaitFor(() => info.Branches.Count > 0, "the hardware stores");
+        Assert.Equal(customer.Card, await app.Main(() => info.UserInfo.Card));
+
+        await app.Main(() => info.AddProductCommand.Execute(null));
+        var productPage = await app.WaitForPage<SaleProductPage>();
+        var product = productPage.ViewModel;
+        await app.Main(() => product.SelectProductCommand.Execute(null));
+        var select = (await app.WaitForPage<SelectProductPage>()).ViewModel;
+        await app.WaitFor(() => select.Products.Count == 5, "the products");
+        await app.Main(() => select.SelectCommand.Execute(select.Products.First(p => p.CODE == "P002")));
+        await app.WaitForPage<SaleProductPage>();
+        await app.Main(() => productPage.SendAppearing()); // the headless Shell does not re-send Appearing after a modal closes
+        await app.WaitFor(() => product.Product.Code == "P002", "the chosen product");
+        await app.Main(() => { product.Amount.Value = "250"; product.AddProductCommand.Execute(null); });
+        await app.WaitForPage<SaleRegistrationInfoPage>();
+        await app.WaitFor(() => info.Products.Count == 1 && info.Total == 250, "the product in the sale");
+
+        await app.Main(() =>
+        {
+            info.Date.Value = DateTime.Today;
+            info.Hour.Value = new TimeSpan(10, 30, 0);
+            info.HardwareStore.Value = info.Branches.First(b => b.Id == 1);
+            info.TicketID.Value = "V-" + customer.Id;
+            info.Notes.Value = "Venta de mostrador";
+            info.SaveCommand.Execute(null);
+        });
+        var success = await app.WaitForPage<SuccessPage>();
+        double earned = Customer(customer.IdentityCard).PointsCharged - before;
+        Assert.True(earned > 0);
+        Assert.Equal(string.Format(R("AccumuledPoints"), (int)earned), await app.Main(() => ((SuccessViewModel)success.BindingContext).PointsMessage));
+    }
+
+    [Fact]
+    public async Task SellerUploadsAPurchaseTicketPhoto()
+    {
+        var page = await OpenAsSeller<TicketRegistration>("ticket_registration");
+        var vm = page.ViewModel;
+        await app.WaitFor(() => !vm.Block && vm.Branches.Count == 3, "the shops");
+        await app.Main(() => vm.UploadFileCommand.Execute(null));
+        await WaitForToast(vm, R("PhotoRequired"));
+
+        string number = Random.Shared.Next(100_000, 999_999).ToString();
+        await TakePhoto(vm.TakePhotoCommand, () => vm.Source);
+        await app.Main(() => { vm.Branch.Value = vm.Branches.First(b => b.id == 3); vm.TicketNumber.Value = number; vm.UploadFileCommand.Execute(null); });
+        await app.WaitFor(() => !vm.Photo && vm.Branch.Value == null && vm.TicketNumber.Value == null && !vm.Block, "the form reset");
+        Assert.Equal(R("TicketSuccess"), await app.Main(() => vm.ToastModal.Text));
+        var ticket = Ticket(number);
+        Assert.Equal((3L, 1002L, "customer", number + ".jpg"), (ticket.ShopId, ticket.CustomerId, ticket.Kind, ticket.File));
+    }
+
+    [Fact]
+    public async Task SellerRecordsATicketWithProductsShownInReview()
+    {
+        var page = await OpenAsSeller<TicketRegistrationSeller>("ticket_registration_seller");
+        var vm = page.ViewModel;
+        await app.WaitFor(() => !vm.Block && vm.Branches.Count == 3 && vm.Products.Count == 3, "the shops and products");
+        string number = Random.Shared.Next(100_000, 999_999).ToString();
+        await TakePhoto(vm.TakePhotoCommand, () => vm.Source);
+        await app.Main(() =>
+        {
+            vm.DateOfPurchase.Value = DateTime.Today;
+            vm.Branch.Value = vm.Branches.First(b => b.id == 1);
+            vm.TicketNumber.Value = number;
+            vm.UploadFileCommand.Execute(null);
+        });
+        await WaitForToast(vm, R("ProductListRequired"));
+
+        await app.Main(() =>
+        {
+            vm.Product.Value = vm.Products.First(p => p.Code == "G002");
+            vm.ProductNumber.Value = "4";
+            vm.ProductAmount.Value = "120.5";
+            vm.AddProductCommand.Execute(null);
+            vm.UploadFileCommand.Execute(null);
+        });
+        await app.WaitForPage<SuccessPage>();
+        var ticket = Ticket(number);
+        Assert.Equal(("G002", 4), (ticket.Products[0]["id"]?.ToString(), (int)ticket.Products[0]["amount"]));
+
+        await app.Main(() => AppShellViewModel.Instance.GoToCommand.Execute("my_account_seller"));
+        var hub = await app.WaitForPage<MyAccountSellerPage>();
+        await app.Main(() => hub.ViewModel.GoToMovementsCommand.Execute(null));
+        var movements = (await app.WaitForPage<TransasctionsSellerPage>()).ViewModel;
+        await app.WaitFor(() => !movements.Block && movements.InReviewList.Any(m => m.Ticket?.V000NumTicket == number), "the ticket in review");
+    }
+
+    // --- helpers ---
+
+    async Task<T> OpenAsSeller<T>(string section) where T : Page
+    {
+        await app.LoginAsync(AppFixture.SellerDocument, AppFixture.SellerPassword);
+        await app.Main(() => AppShellViewModel.Instance.GoToCommand.Execute(section));
+        return await app.WaitForPage<T>();
+    }
+
+    async Task WaitForToast(BaseViewModel vm, string text)
+    {
+        await app.WaitFor(() => vm.ToastModal.IsVisible && vm.ToastModal.Text == text, "the message " + text);
+        await app.WaitFor(() => !vm.ToastModal.Block, "the message to close");
+    }
+
+    /// <summary>Types into the n-th search field after focusing it, as a tap on it would.</summary>
+    async Task Type(SaleRegistrationPage page, int n, string text)
+    {
+        await app.Main(() =>
+        {
+            var entry = page.FindByName<StackLayout>("dynamicsFields").Children.OfType<EntryFormView>().ElementAt(n).entry;
+            var focused = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            ((IElementController)entry).SetValueFromRenderer(focused, true);
+            ((SearchUserSaleRegistrationViewModel)page.BindingContext).Form[n].Value = text;
+        });
+    }
+
+    /// <summary>Takes a photo with the camera stand-in and opens its preview, as the page's image does.</summary>
+    async Task TakePhoto(System.Windows.Input.ICommand take, Func<ImageSource> source)
+    {
+        await app.Main(() => take.Execute(null));
+        await app.WaitFor(() => source() != null, "the photo preview");
+        var preview = (StreamImageSource)await app.Main(source);
+        var stream = await preview.Stream(CancellationToken.None);
+        using (stream)
+        {
+            Assert.Equal(0xFF, stream.ReadByte());
+            Assert.Equal(0xD8, stream.ReadByte());
+        }
+    }
+
+    static Customer NewFinalUser()
+    {
+        lock (BackendServer.Store.Lock)
+        {
+            var st = BackendServer.Store;
+            var c = JsonSerializer.Deserialize<Customer>(JsonSerializer.Serialize(st.CustomerById(1001), Store.Json), Store.Json);
+            c.Id = st.NewId();
+            c.IdentityCard = c.UserName = NewDocument();
+            c.Card = "5059" + c.Id;
+            c.Surname = "Venta" + c.Id;
+            st.Data.Customers.Add(c);
+            return c;
+        }
+    }
+
+    static Ticket Ticket(string number)
+    {
+        lock (BackendServer.Store.Lock)
+            return BackendServer.Store.Data.Tickets.Single(t => t.Number == number);
+    }
+
+    /// <summary>The app's text of that name (the app's resources are internal).</summary>
+    static string R(string name) => new System.Resources.ResourceManager("Rallanix.Resx.AppResources", typeof(App).Assembly).GetString(name, System.Globalization.CultureInfo.InvariantCulture);
+
+    static string NewDocument() => Random.Shared.NextInt64(1_000_000_000_000, 9_999_999_999_999) + "S";
+
+    static Customer Customer(string document)
+    {
+        lock (BackendServer.Store.Lock)
+            return BackendServer.Store.Data.Customers.Single(c => c.IdentityCard == document);
+    }
+}
