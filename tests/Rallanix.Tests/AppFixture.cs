@@ -105,6 +105,11 @@ public sealed class AppFixture : IAsyncLifetime
             // As a user, only once the home page has loaded.
             await Launcher.WaitUntilAsync(() => Shell.Current?.CurrentPage is not Views.MainPage home || HomeLoaded(home), TimeSpan.FromSeconds(10));
             await Main(() => AppShellViewModel.Instance.CloseSession());
+            // The pages of the closed shell are let go, as on a device; a home page that was
+            // still loading ends first.
+            await Task.Delay(700);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
         }
         else // a page a test left on the login stack goes back, as the user's back button does
             await Main(() => Launcher.App.MainPage is NavigationPage n && n.StackDepth > 1 ? n.PopToRootAsync(false) : Task.CompletedTask);

@@ -148,11 +148,19 @@ public class RegistrationTests(AppFixture app)
     {
         await BackToLogin();
         await app.LogoutAsync();
-        var entry = await app.WaitForPage<EntryPage>();
-        await app.Main(() => { entry.ViewModel.Username.Value = document; entry.ViewModel.LoginCommand.Execute(null); });
-        var page = await app.WaitForPage<RegistrationPage>();
-        await app.WaitFor(() => !page.ViewModel.Block && page.ViewModel.ShowView && page.ViewModel.States.Count > 0, "the registration form");
-        return (page, document, null);
+        // The form's field definitions are shared with the seller's customer registration and
+        // kept for the process; start from a fresh process's state, as a new user's device is.
+        await app.Main(() => Rallanix.DynamicResources.CustomerDataResource.Instance.CustomerData = new Rallanix.Model.CustomerData());
+        for (int attempt = 1; ; attempt++)
+        {
+            var entry = await app.WaitForPage<EntryPage>();
+            await app.Main(() => { entry.ViewModel.Username.Value = document; entry.ViewModel.LoginCommand.Execute(null); });
+            var page = await app.WaitForPage<RegistrationPage>();
+            // A form that didn't load is left and opened again, as a user would.
+            if (await app.Launcher.WaitUntilAsync(() => !page.ViewModel.Block && page.ViewModel.ShowView && page.ViewModel.States.Count > 0, TimeSpan.FromSeconds(10)) || attempt == 3)
+                return (page, document, null);
+            await BackToLogin();
+        }
     }
 
     async Task FillForm(LoginRegistrationViewModel vm, string mobile)

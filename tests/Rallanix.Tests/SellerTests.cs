@@ -18,6 +18,9 @@ public class SellerTests(AppFixture app)
     [Fact]
     public async Task SellerRegistersACustomerFoundThenByTheTerminal()
     {
+        // The form's field definitions are shared with the sign-up page and kept for the process;
+        // start from a fresh process's state, as a seller's device is.
+        await app.Main(() => Rallanix.DynamicResources.CustomerDataResource.Instance.CustomerData = new Rallanix.Model.CustomerData());
         var page = await OpenAsSeller<CustomerRegistrationPage>("customer_registration");
         var vm = page.ViewModel;
         await app.WaitFor(() => vm.ShowView && !vm.Block && vm.States.Count > 0, "the registration form");
