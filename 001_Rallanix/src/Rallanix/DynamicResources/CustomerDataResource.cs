@@ -107,8 +107,7 @@ namespace Rallanix.DynamicResources
                 References = new BasicEntry(false, false, false),
                 City = new PickerEntry(fieldsAttr.ShowGeoLevels, fieldsAttr.IsReadOnlyGeoLevels, fieldsAttr.IsMandatoryGeoLevels) { Label = AppResources.City },
                 ZipCode = new ZipCodeEntry(fieldsAttr.ShowZipCode, fieldsAttr.IsReadOnlyZipCode, fieldsAttr.IsMandatoryZipCode) { Label = AppResources.ZipCode },
-                // Final users get no gender field, so it cannot be mandatory for them either.
-                Gender = new Model.UserRegistration.RadioEntry(Configuration.Configuration.Instance.FinalUserCategory != category && fieldsAttr.ShowGender, fieldsAttr.IsReadOnlyGender, Configuration.Configuration.Instance.FinalUserCategory != category && fieldsAttr.IsMandatoryGender)
+                Gender = new Model.UserRegistration.RadioEntry(Configuration.Configuration.Instance.FinalUserCategory != category && fieldsAttr.ShowGender, fieldsAttr.IsReadOnlyGender, fieldsAttr.IsMandatoryGender)
                 {
                     Label = AppResources.Gender,
                     Options = new List<Model.Entry.RadioEntry.RadioOption>
