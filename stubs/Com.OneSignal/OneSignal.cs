@@ -125,15 +125,7 @@ namespace Com.OneSignal
         // [player id, push token], generated once and kept across restarts.
         string[] Ids()
         {
-            var dir = Environment.GetEnvironmentVariable("RALLANIX_DATA_DIR");
-            if (string.IsNullOrWhiteSpace(dir))
-            {
-                var local = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-                if (string.IsNullOrEmpty(local))
-                    local = Path.GetTempPath();
-                dir = Path.Combine(local, "Rallanix");
-            }
-            Directory.CreateDirectory(dir);
+            var dir = Xamarin.Essentials.FileSystem.AppDataDirectory;
             var path = Path.Combine(dir, "onesignal.txt");
             lock (gate)
             {

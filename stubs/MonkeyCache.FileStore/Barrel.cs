@@ -172,14 +172,7 @@ namespace MonkeyCache.FileStore
         {
             get
             {
-                var dir = Environment.GetEnvironmentVariable("RALLANIX_DATA_DIR");
-                if (string.IsNullOrWhiteSpace(dir))
-                {
-                    var local = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-                    if (string.IsNullOrEmpty(local))
-                        local = Path.GetTempPath();
-                    dir = Path.Combine(local, "Rallanix");
-                }
+                var dir = Xamarin.Essentials.FileSystem.AppDataDirectory;
                 dir = Path.Combine(dir, "barrel");
                 Directory.CreateDirectory(dir);
                 return dir;

@@ -73,7 +73,7 @@ namespace Plugin.Media
             int shot = Interlocked.Increment(ref shots);
             var pixels = Draw(width, height, shot);
 
-            var dir = Path.Combine(DataFolder(), "Pictures");
+            var dir = Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, "Pictures");
             Directory.CreateDirectory(dir);
             var path = Path.Combine(dir, $"IMG_{DateTime.Now:yyyyMMdd_HHmmss_fff}_{shot}.jpg");
             using (var file = new FileStream(path, FileMode.Create, FileAccess.Write))
@@ -99,19 +99,6 @@ namespace Plugin.Media
                 }
             }
             return pixels;
-        }
-
-        static string DataFolder()
-        {
-            var dir = Environment.GetEnvironmentVariable("RALLANIX_DATA_DIR");
-            if (string.IsNullOrWhiteSpace(dir))
-            {
-                var local = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-                if (string.IsNullOrEmpty(local))
-                    local = Path.GetTempPath();
-                dir = Path.Combine(local, "Rallanix");
-            }
-            return dir;
         }
     }
 }

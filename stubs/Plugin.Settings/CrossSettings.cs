@@ -83,15 +83,7 @@ namespace Plugin.Settings
 
         static string PathOf(string fileName)
         {
-            var dir = Environment.GetEnvironmentVariable("RALLANIX_DATA_DIR");
-            if (string.IsNullOrWhiteSpace(dir))
-            {
-                var local = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-                if (string.IsNullOrEmpty(local))
-                    local = Path.GetTempPath();
-                dir = Path.Combine(local, "Rallanix");
-            }
-            Directory.CreateDirectory(dir);
+            var dir = Xamarin.Essentials.FileSystem.AppDataDirectory;
             var name = string.IsNullOrWhiteSpace(fileName) ? "settings" : fileName;
             foreach (var c in Path.GetInvalidFileNameChars())
                 name = name.Replace(c, '_');

@@ -85,7 +85,7 @@ namespace Xamarin.Essentials
             }
         }
 
-        static string FilePath => System.IO.Path.Combine(DataDirectory.Path, "preferences.txt");
+        static string FilePath => System.IO.Path.Combine(FileSystem.AppDataDirectory, "preferences.txt");
 
         // Reloads when the data folder changed since the last read.
         static Dictionary<string, string> Load()

@@ -172,12 +172,7 @@ namespace Xamarin.Forms.Platform.Android
     {
         public static string Folder(string name)
         {
-            var dir = Environment.GetEnvironmentVariable("RALLANIX_DATA_DIR");
-            if (string.IsNullOrWhiteSpace(dir))
-            {
-                var local = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-                dir = Path.Combine(string.IsNullOrEmpty(local) ? Path.GetTempPath() : local, "Rallanix");
-            }
+            var dir = Xamarin.Essentials.FileSystem.AppDataDirectory;
             dir = Path.Combine(dir, name);
             Directory.CreateDirectory(dir);
             return dir;

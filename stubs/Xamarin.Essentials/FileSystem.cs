@@ -1,4 +1,5 @@
-// Stand-in for the Xamarin.Essentials package: the one folder where this stand-in keeps its files.
+// Stand-in for the Xamarin.Essentials package: FileSystem.AppDataDirectory, the app's data folder,
+// where this and the other stand-ins keep their files.
 using System;
 using System.IO;
 
@@ -8,9 +9,9 @@ namespace Xamarin.Essentials
     /// The environment variable RALLANIX_DATA_DIR if set, else a "Rallanix" folder under the local
     /// application data folder. Read on every use so a host can point it elsewhere before start.
     /// </summary>
-    static class DataDirectory
+    public static class FileSystem
     {
-        public static string Path
+        public static string AppDataDirectory
         {
             get
             {
