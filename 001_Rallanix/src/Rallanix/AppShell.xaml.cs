@@ -26,14 +26,14 @@ namespace Rallanix
         public AppShell()
         {
             InitializeComponent();
-            RegisterRoutes();
             BindingContext = ViewModel;
         }
 
         /// <summary>
-        /// One registration serves both the relative name and the //home/name section of the menu.
+        /// The routes are global, so they are registered once for every shell. One registration
+        /// serves both the relative name and the //home/name section of the menu.
         /// </summary>
-        private static void RegisterRoutes()
+        static AppShell()
         {
             // Sections of the content service menu and of the home buttons.
             Routing.RegisterRoute("MyAccountPage", typeof(MyAccountPage));
