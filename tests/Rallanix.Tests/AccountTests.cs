@@ -69,6 +69,14 @@ public class AccountTests(AppFixture app)
     private Task<string[]> Texts(Page page) =>
         app.Main(() => Tree(page).OfType<Label>().Where(l => l.Text != null).Select(l => l.Text).ToArray());
 
+    /// <summary>The texts of a list's row for the item, made from the list's own template.</summary>
+    private Task<string> Row(Page page, string list, object item) => app.Main(() =>
+    {
+        var row = (Element)page.FindByName<CollectionView>(list).ItemTemplate.CreateContent();
+        ((BindableObject)row).BindingContext = item;
+        return string.Join(" | ", Tree(row).OfType<Label>().Where(l => l.IsVisible && l.Text != null).Select(l => l.Text));
+    });
+
     private Task<string> Number(double value) => app.Main(() => string.Format("{0:#,##0}", value));
 
     [Fact]
@@ -112,6 +120,9 @@ public class AccountTests(AppFixture app)
         await app.WaitFor(() => vm.Transactions.Count == 20 && vm.PointsRedeemed.Count == 2, "the first pages");
         Assert.Equal(32, await app.Main(() => vm.Transactions[0].PointCharge));
         Assert.Equal(new[] { 70, 50 }, await app.Main(() => vm.PointsRedeemed.Select(p => p.Points).ToArray()));
+        // each row shows its points, as its template binds them
+        Assert.Contains(await Number(32), await Row(page, "transactions", vm.Transactions[0]));
+        Assert.Contains(await Number(70), await Row(page, "pointsRedeemed", vm.PointsRedeemed[0]));
 
         await app.WaitFor(() => !vm.Block, "the page's first load");
         await app.Main(() => vm.ItemTresholdReachedTransCommand.Execute(null));

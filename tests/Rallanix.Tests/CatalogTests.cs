@@ -220,6 +220,8 @@ public class CatalogTests(AppFixture app)
         Assert.Equal(1450, await app.Main(() => Cart.Current.TotalPointsInKart));
         await app.Main(() => Cart.Current.RemoveInCartCommand.Execute(PrizeNamed("Juego de llaves")));
         Assert.Equal((3, 1200), await app.Main(() => (Cart.Current.ItemsInKart, Cart.Current.TotalPointsInKart)));
+        Assert.Contains(await app.Main(() => Descendants(kart).OfType<Label>().Select(l => l.Text).ToArray()),
+            t => t?.Contains(1200.ToString("#,##0")) == true);
 
         await app.Launcher.SleepAsync();
         await app.Main(() => Cart.Current.CleanCart()); // the process dies with what it held

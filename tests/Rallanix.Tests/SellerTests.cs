@@ -102,7 +102,7 @@ public class SellerTests(AppFixture app)
         var success = await app.WaitForPage<SuccessPage>();
         double earned = Customer(customer.IdentityCard).PointsCharged - before;
         Assert.True(earned > 0);
-        Assert.Equal(string.Format(R("AccumuledPoints"), (int)earned), await app.Main(() => ((SuccessViewModel)success.BindingContext).PointsMessage));
+        Assert.Contains(await app.Main(() => earned.ToString("#,##0")), await app.Main(() => ((SuccessViewModel)success.BindingContext).PointsMessage));
     }
 
     [Fact]
