@@ -318,8 +318,9 @@ public class CatalogTests(AppFixture app)
         var status = await OpenPrizeStatus(1, 0);
         await app.Main(() =>
         {
-            var card = new PrizeDeliveredView { BindingContext = status.DeliveredPrizes[0] };
-            Tap(Descendants(card).OfType<Label>().First(l => l.Text == "Evalua tu premio"));
+            var card = OpenCard(status.DeliveredPrizes[0]);
+            Assert.Contains("900 puntos", Shown(card).OfType<Label>().Select(l => l.Text));
+            Tap(Shown(card).OfType<Label>().First(l => l.Text == "Evalua tu premio"));
         });
         var review = (await Page<ReviewPage>()).ViewModel;
         await app.Main(() => review.SendCommand.Execute(null));
@@ -333,5 +334,28 @@ public class CatalogTests(AppFixture app)
         await Page<ReviewSuccessPage>();
         lock (BackendServer.Store.Lock)
             Assert.Equal((4, "Muy buena licuadora"), (ex.Items[0].StarRate, ex.Items[0].Review));
+
+        // the card now shows the four stars given, and no longer asks for a review
+        status = await OpenPrizeStatus(1, 0);
+        await app.WaitFor(() => status.DeliveredPrizes[0].StarRate == 4, "the reviewed prize");
+        var stars = await app.Main(() =>
+        {
+            var card = OpenCard(status.DeliveredPrizes[0]);
+            Assert.DoesNotContain("Evalua tu premio", Shown(card).OfType<Label>().Select(l => l.Text));
+            return Shown(card).OfType<Image>().Select(i => (i.Source as FileImageSource)?.File).Count(f => f == "estrella_modal_active.png");
+        });
+        Assert.Equal(4, stars);
     }
+
+    /// <summary>A delivered prize's card as the user opens it: a tap on its header unfolds it.</summary>
+    private static PrizeDeliveredView OpenCard(Rallanix.Model.PrizeStatus.ProductStatus prize)
+    {
+        var card = new PrizeDeliveredView { BindingContext = prize };
+        Tap((View)Descendants(card).OfType<Xamarin.CommunityToolkit.UI.Views.Expander>().Single().Children[0]);
+        return card;
+    }
+
+    /// <summary>The views a user sees: each one with all its parents visible.</summary>
+    private static IEnumerable<Element> Shown(Element e) =>
+        e is VisualElement { IsVisible: false } ? [] : ((IElementController)e).LogicalChildren.SelectMany(Shown).Prepend(e);
 }

@@ -187,6 +187,7 @@ namespace Rallanix.ViewModels
                         Parcel = item.TrackingSend?.SendingCompany == null ? AppResources.NotAssigned : item.Prize.Category?.Id == Configuration.Configuration.Instance.CategoryVirtualPrize ? item.TrackingSend.SendingCompany.Replace(",", "\n") : item.TrackingSend.SendingCompany,
                         MovementId = item.MovementDeliver.Id,
                         StarRate = item.Review.StarRate,
+                        UseReview = item.Review.UseReview,
                         DiscountVoucherPointsApplyCount = item.DiscountVoucherPointsApplyCount,
                         IsVirtualBonus = (item.Prize.Category?.Id == Configuration.Configuration.Instance.CategoryVirtualPrize)
                     };

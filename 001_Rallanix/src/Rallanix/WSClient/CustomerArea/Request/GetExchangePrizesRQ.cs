@@ -88,7 +88,7 @@ namespace Rallanix.WSClient.CustomerArea.Request
                                 Id = long.Parse(x3.Element(ns + "id").Value),
                                 Name = x3.Element(ns + "name").Value,
                                 Description = x3.Element(ns + "description")?.Value,
-                                Points = x3.Element(ns + "points").HasElements ? Rallanix.Common.Utilities.ConvertDouble(x3.Element(ns + "points").Value) : 0,
+                                Points = Rallanix.Common.Utilities.ConvertDouble(x3.Element(ns + "points").Value),
                                 MoneyValue = Rallanix.Common.Utilities.ConvertDouble(x3.Element(ns + "moneyValue").Value),
                                 Stock = int.Parse(x3.Element(ns + "stock").Value),
                                 MaxToExchange = int.Parse(x3.Element(ns + "maxToExchange").Value),
