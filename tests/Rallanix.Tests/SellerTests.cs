@@ -35,7 +35,8 @@ public class SellerTests(AppFixture app)
             d.Name.Value = "Julio";
             d.Lastname.Value = "Sequeira";
             d.TermsAndContitions.Value = true;
-            d.DateOfBirth.Value = new DateTime(1988, 2, 3);
+            // the birth date picked in the form's own field
+            Tree(Tree(page).OfType<DateFormView>().Single()).OfType<DatePicker>().Single().Date = new DateTime(1988, 2, 3);
             d.Address.Value = "Calle Real 5";
             d.State.Value = vm.States.First(s => s.Id == 2);
             d.MobileNumber.Value = "8" + document[..7];
@@ -52,6 +53,7 @@ public class SellerTests(AppFixture app)
         var created = Customer(document);
         Assert.StartsWith("505", created.Card);
         Assert.Equal(2, created.RegistrationShopId);
+        Assert.StartsWith("1988-02-03", created.Birthdate);
         var found = await new SearchCustomerByIdentityCardRQ { SessionID = await TokenResource.Instance.Terminal(), IdentityCard = document }.Send();
         Assert.Equal(created.Card, Assert.Single(found.CustomerList).Card);
     }
@@ -76,6 +78,7 @@ public class SellerTests(AppFixture app)
         await app.WaitFor(() => info.Branches.Count > 0, "the hardware stores");
         Assert.Equal(customer.Card, await app.Main(() => info.UserInfo.Card));
 
+        var store = await app.Main(() => info.HardwareStore.Value = info.Branches.First(b => b.Id == 1));
         await app.Main(() => info.AddProductCommand.Execute(null));
         var productPage = await app.WaitForPage<SaleProductPage>();
         var product = productPage.ViewModel;
@@ -89,12 +92,14 @@ public class SellerTests(AppFixture app)
         await app.Main(() => { product.Amount.Value = "250"; product.AddProductCommand.Execute(null); });
         await app.WaitForPage<SaleRegistrationInfoPage>();
         await app.WaitFor(() => info.Products.Count == 1 && info.Total == 250, "the product in the sale");
+        // back from the product page: each store listed once, the chosen one still chosen
+        Assert.Equal(BackendServer.Store.Data.Shops.Count(s => s.Enabled), await app.Main(() => info.Branches.Count));
+        Assert.Same(store, await app.Main(() => info.HardwareStore.Value));
 
         await app.Main(() =>
         {
             info.Date.Value = DateTime.Today;
             info.Hour.Value = new TimeSpan(10, 30, 0);
-            info.HardwareStore.Value = info.Branches.First(b => b.Id == 1);
             info.TicketID.Value = "V-" + customer.Id;
             info.Notes.Value = "Venta de mostrador";
             info.SaveCommand.Execute(null);
@@ -146,8 +151,11 @@ public class SellerTests(AppFixture app)
             vm.ProductNumber.Value = "4";
             vm.ProductAmount.Value = "120.5";
             vm.AddProductCommand.Execute(null);
-            vm.UploadFileCommand.Execute(null);
         });
+        // the summary's row: code, quantity and unit amount
+        Assert.Contains("G002 | 4 | 120.5", await app.Main(() => Tree(page).OfType<Grid>()
+            .Select(g => string.Join(" | ", g.Children.OfType<Label>().Select(l => l.Text))).ToArray()));
+        await app.Main(() => vm.UploadFileCommand.Execute(null));
         await app.WaitForPage<SuccessPage>();
         var ticket = Ticket(number);
         Assert.Equal(("G002", 4), (ticket.Products[0]["id"]?.ToString(), (int)ticket.Products[0]["amount"]));
@@ -160,6 +168,8 @@ public class SellerTests(AppFixture app)
     }
 
     // --- helpers ---
+
+    static IEnumerable<Element> Tree(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Tree));
 
     async Task<T> OpenAsSeller<T>(string section) where T : Page
     {

@@ -214,8 +214,8 @@ namespace Rallanix.ViewModels.SaleRegistration
                 return;
             }
 
-            // AddRange appends, so each call to SearchBranches adds the shops again without
-            // clearing the earlier ones.
+            // AddRange appends; Init asks only while the list is empty, so each shop is listed once
+            // and the chosen one stays chosen when the page appears again.
             Branches.AddRange(response.Shops.Where(x=> x.BehaviorFlags.IsEnabled));
 
         }
@@ -231,7 +231,8 @@ namespace Rallanix.ViewModels.SaleRegistration
                 return;
             }
 
-            await SearchBranches();
+            if (Branches.Count == 0)
+                await SearchBranches();
 
             Products = new List<Product>(StaticProducts);
             Total = Products.Sum(it => it.Total);
