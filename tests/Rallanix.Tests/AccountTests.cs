@@ -64,17 +64,16 @@ public class AccountTests(AppFixture app)
 
     private Task Open(string section) => app.Main(() => AppShellViewModel.Instance.GoToCommand.Execute(section));
 
-    private static IEnumerable<Element> Tree(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Tree));
 
     private Task<string[]> Texts(Page page) =>
-        app.Main(() => Tree(page).OfType<Label>().Where(l => l.Text != null).Select(l => l.Text).ToArray());
+        app.Main(() => AppFixture.Tree(page).OfType<Label>().Where(l => l.Text != null).Select(l => l.Text).ToArray());
 
     /// <summary>The texts of a list's row for the item, made from the list's own template.</summary>
     private Task<string> Row(Page page, string list, object item) => app.Main(() =>
     {
         var row = (Element)page.FindByName<CollectionView>(list).ItemTemplate.CreateContent();
         ((BindableObject)row).BindingContext = item;
-        return string.Join(" | ", Tree(row).OfType<Label>().Where(l => l.IsVisible && l.Text != null).Select(l => l.Text));
+        return string.Join(" | ", AppFixture.Tree(row).OfType<Label>().Where(l => l.IsVisible && l.Text != null).Select(l => l.Text));
     });
 
     private Task<string> Number(double value) => app.Main(() => string.Format("{0:#,##0}", value));
@@ -172,10 +171,10 @@ public class AccountTests(AppFixture app)
         Assert.True(await app.Main(() => vm.InReviewList[22].ShowWarning));
 
         // the warning card's links
-        await app.Main(() => Tree(new Views.Template.MovementView { BindingContext = vm.InReviewList[22] }).OfType<Label>()
+        await app.Main(() => AppFixture.Tree(new Views.Template.MovementView { BindingContext = vm.InReviewList[22] }).OfType<Label>()
             .SelectMany(l => l.FormattedText?.Spans ?? []).SelectMany(s => s.GestureRecognizers.OfType<TapGestureRecognizer>()).Single().SendTapped(null));
         await app.WaitForPage<TermsPage>();
-        await app.Main(() => Tree(new Views.Template.MovementView { BindingContext = vm.InReviewList[22] }).OfType<Button>().Single().SendClicked());
+        await app.Main(() => AppFixture.Tree(new Views.Template.MovementView { BindingContext = vm.InReviewList[22] }).OfType<Button>().Single().SendClicked());
         await app.WaitForPage<ContactPage>();
     }
 }

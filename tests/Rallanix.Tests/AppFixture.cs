@@ -73,6 +73,9 @@ public sealed class AppFixture : IAsyncLifetime
         Assert.True(await Launcher.WaitUntilAsync(condition, TimeSpan.FromSeconds(seconds)), "Timed out waiting for " + what);
     }
 
+    /// <summary>The element and all its logical descendants.</summary>
+    public static IEnumerable<Element> Tree(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Tree));
+
     /// <summary>The page on screen (a modal one when open).</summary>
     public Task<Page> Shown() => Launcher.GetShownPageAsync();
 

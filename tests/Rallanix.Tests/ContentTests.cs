@@ -32,15 +32,26 @@ public class ContentTests(AppFixture app)
         }
     }
 
+    private static int Unread()
+    {
+        lock (BackendServer.Store.Lock)
+            return BackendServer.Store.Data.Pushes.Count(p => p.CustomerId == CustomerId && p.Status != 5);
+    }
+
     [Fact]
     public async Task NotificationsListDetailAndPushes()
     {
+        NewPush("Aviso pendiente");
         await app.LoginAsync(AppFixture.CustomerDocument, AppFixture.CustomerPassword);
+        // the bell shows the user's unread count as the home appears
+        var bell = await app.Main(() => ((MainPage)Shell.Current.CurrentPage).FindByName<BaseLayout>("baseLayout").FindByName<Label>("notificationLabel"));
+        Assert.Equal((true, Unread().ToString()), await app.Main(() => (((VisualElement)bell.Parent).IsVisible, bell.Text)));
+
         var received = NewPush("Aviso recibido " + Guid.NewGuid().ToString("N")[..6]);
         Assert.True(OneSignal.DeliverNotification(false, new Dictionary<string, object>()));
         await app.WaitFor(() => NotificationsList.Current.Notifications.Any(n => n.Message.Id == received.Id), "the received push in the list");
         int unread = await app.Main(() => NotificationsList.Current.NumberNotifications);
-        Assert.Equal(BackendServer.Store.Data.Pushes.Count(p => p.CustomerId == CustomerId && p.Status != 5), unread);
+        Assert.Equal(Unread(), unread);
 
         await OpenMenu("notifications");
         var page = await app.WaitForPage<NotificationsPage>();
@@ -49,6 +60,9 @@ public class ContentTests(AppFixture app)
         await app.Main(() => vm.ShowDetailCommand.Execute(vm.Notifications.First(n => n.Message.Id == received.Id)));
         var detail = await app.WaitForPage<NotificationDetailPage>();
         Assert.Equal(received.Subject, await app.Main(() => detail.ViewModel.Notification?.Message.Subject));
+        var date = await app.Main(() => string.Format("{0:yyyy-MMM-dd}", detail.ViewModel.Notification.Message.SendingDate));
+        Assert.StartsWith(DateTime.Now.Year.ToString(), date);
+        Assert.Contains(date, await app.Main(() => AppFixture.Tree(detail).OfType<Label>().Select(l => l.Text).ToArray()));
         await app.WaitFor(() => received.Status == 5, "ReadPush on the backend");
         await app.WaitFor(() => NotificationsList.Current.NumberNotifications == unread - 1, "the badge lowered");
 

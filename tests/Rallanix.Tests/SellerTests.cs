@@ -36,7 +36,7 @@ public class SellerTests(AppFixture app)
             d.Lastname.Value = "Sequeira";
             d.TermsAndContitions.Value = true;
             // the birth date picked in the form's own field
-            Tree(Tree(page).OfType<DateFormView>().Single()).OfType<DatePicker>().Single().Date = new DateTime(1988, 2, 3);
+            AppFixture.Tree(AppFixture.Tree(page).OfType<DateFormView>().Single()).OfType<DatePicker>().Single().Date = new DateTime(1988, 2, 3);
             d.Address.Value = "Calle Real 5";
             d.State.Value = vm.States.First(s => s.Id == 2);
             d.MobileNumber.Value = "8" + document[..7];
@@ -153,7 +153,7 @@ public class SellerTests(AppFixture app)
             vm.AddProductCommand.Execute(null);
         });
         // the summary's row: code, quantity and unit amount
-        Assert.Contains("G002 | 4 | 120.5", await app.Main(() => Tree(page).OfType<Grid>()
+        Assert.Contains("G002 | 4 | 120.5", await app.Main(() => AppFixture.Tree(page).OfType<Grid>()
             .Select(g => string.Join(" | ", g.Children.OfType<Label>().Select(l => l.Text))).ToArray()));
         await app.Main(() => vm.UploadFileCommand.Execute(null));
         await app.WaitForPage<SuccessPage>();
@@ -169,7 +169,6 @@ public class SellerTests(AppFixture app)
 
     // --- helpers ---
 
-    static IEnumerable<Element> Tree(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Tree));
 
     async Task<T> OpenAsSeller<T>(string section) where T : Page
     {

@@ -3,6 +3,7 @@ using bravovan.CustomerArea.Request;
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
 using Rallanix.DynamicResources;
+using Rallanix.Model.Notifications;
 using Rallanix.Model.Persistence;
 using Rallanix.Model.PrizeCatalog;
 using Rallanix.Model.Profile;
@@ -93,6 +94,7 @@ namespace Rallanix.Session
             await DynamicMenu.Current.SearchMenuMainOptions(CustomerProfile.Instance.Category);
             PrizesHolder.Instance.SearchCategories();
             CartInfo.FillKart();
+            await NotificationsList.Current.SearchNotifications();
         }
     }
 }
