@@ -289,10 +289,7 @@ namespace Rallanix.ViewModels
         public async Task SaveData()
         {
             if (!Validate())
-            {
-                ShowToastModal(AppResources.Register, AppResources.AllMandatory, ToastModal.Type.WARNING);
                 return;
-            }
             if (Block) return;
             Block = true;
             if (TypeRegister == TypeRegister.FIRST_LOGIN)
@@ -305,7 +302,11 @@ namespace Rallanix.ViewModels
         public bool Validate()
         {
             bool valid = CustomerData.Validate();
-            if (!valid) return valid;
+            if (!valid)
+            {
+                ShowToastModal(AppResources.Register, AppResources.AllMandatory, ToastModal.Type.WARNING);
+                return valid;
+            }
             // Compared only after the per-field validation passes, so at most one warning toast is
             // shown.
             if (CustomerData.Password.Value != CustomerData.ConfirmPassword.Value)
