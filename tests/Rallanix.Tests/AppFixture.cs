@@ -32,6 +32,9 @@ public sealed class AppFixture : IAsyncLifetime
             Path.Combine(Path.GetTempPath(), "rallanix-tests-" + Guid.NewGuid().ToString("N")));
         await StartBackendAsync();
         Launcher = await Launcher.StartAsync();
+        // The pending-reviews reminder was closed before (the shell's view model clears that mark
+        // once a process); the test of that modal opens it again.
+        await Main(() => { _ = AppShellViewModel.Instance; Xamarin.Essentials.Preferences.Set("ModalClosed", true); });
     }
 
     public async Task DisposeAsync() => await StopBackendAsync();

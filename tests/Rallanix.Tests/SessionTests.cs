@@ -133,4 +133,53 @@ public class SessionTests(AppFixture app)
         Assert.IsType<NavigationPage>(await app.Main(() => app.Launcher.App.MainPage));
         Assert.IsType<Views.Login.Nicaragua.EntryPage>(await app.Shown());
     }
+
+    [Fact]
+    public async Task TermsModalOpensUntilTheCustomerAcceptsThem()
+    {
+        Customer c;
+        lock (BackendServer.Store.Lock) // a customer who has not accepted the terms (no field 20)
+        {
+            var st = BackendServer.Store;
+            c = System.Text.Json.JsonSerializer.Deserialize<Customer>(System.Text.Json.JsonSerializer.Serialize(st.CustomerById(1003), Store.Json), Store.Json);
+            c.Id = st.NewId();
+            c.IdentityCard = c.UserName = "001" + c.Id.ToString("D10") + "T";
+            c.Card = "5059" + c.Id;
+            (c.AreaStatus, c.Password) = (1, "Terminos123");
+            st.Data.Customers.Add(c);
+        }
+        await app.LoginAsync(c.IdentityCard, c.Password);
+        var modal = await app.WaitForPage<Views.TyCModalPage>();
+        Assert.Contains("acepta las reglas", await app.Main(() => ((HtmlWebViewSource)modal.FindByName<WebView>("browser").Source).Html));
+        await app.Main(() => modal.ViewModel.AcceptCommand.Execute(null));
+        await app.WaitFor(() => app.Launcher.App.MainPage.Navigation.ModalStack.Count == 0, "the modal closed");
+        lock (BackendServer.Store.Lock)
+            Assert.Equal("1", c.DynamicFields["20"]);
+
+        // the home appears again: no modal now
+        var home = await app.WaitForPage<Views.MainPage>();
+        await app.Main(() => home.ViewModel.Init());
+        Assert.Empty(await app.Main(() => app.Launcher.App.MainPage.Navigation.ModalStack.ToList()));
+
+        // a customer who accepted them lands on the home with no modal
+        await app.LoginAsync(AppFixture.SellerDocument, AppFixture.SellerPassword);
+        Assert.Empty(await app.Main(() => app.Launcher.App.MainPage.Navigation.ModalStack.ToList()));
+    }
+
+    [Fact]
+    public async Task PendingReviewsModalOpensOnceAndLeadsToThePrizeStatus()
+    {
+        await app.LogoutAsync();
+        await app.Main(() => Xamarin.Essentials.Preferences.Remove("ModalClosed")); // as a new start of the program does
+        await app.LoginAsync(AppFixture.CustomerDocument, AppFixture.CustomerPassword); // a delivered prize not reviewed yet
+        var modal = await app.WaitForPage<Views.ModalReviewsPage>();
+        await app.WaitFor(() => modal.ViewModel.DeliveredPrizesList.Any(p => p.Name == "Taladro percutor"), "the prize to review");
+        await app.Main(() => modal.ViewModel.SeeMoreCommand.Execute(null));
+        await app.WaitForPage<Views.PrizeStatusPage>();
+
+        await app.Main(() => Shell.Current.GoToAsync("//home"));
+        var home = await app.WaitForPage<Views.MainPage>();
+        await app.Main(() => home.ViewModel.Init());
+        Assert.IsType<Views.MainPage>(await app.Shown());
+    }
 }

@@ -104,6 +104,16 @@ namespace Rallanix.ViewModels
             }
             ConnectionError = false;
             await SearchBanners();
+            // The terms modal (it needs the galleries) opens while the customer's terms field is
+            // missing or not "1"; its Accept pops it. Otherwise the pending reviews are looked for.
+            var tycField = CustomerProfile.Instance.DynamicFields?.Find(it => it.Id == CustomerProfile.Instance.TyCId);
+            if (tycField == null || tycField.Value != "1")
+            {
+                if (Shell.Current.Navigation.ModalStack.Count == 0)
+                    await Shell.Current.Navigation.PushModalAsync(new Views.TyCModalPage());
+            }
+            else if (SearchExchange)
+                SearchExchangePrizes();
             // The greeting uses the first space-separated word of the name. Split always returns
             // at least one element, so the plain Hello text is never used.
             string[] slitName = CustomerProfile.Instance.Name.Split(' ');
