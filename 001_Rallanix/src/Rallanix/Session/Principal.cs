@@ -34,7 +34,7 @@ namespace Rallanix.Session
 
         /// <summary>
         /// Logs the kept credentials in again on the current token. A renewal only binds the new
-        /// token; otherwise the profile, menus, catalog and cart are loaded too.
+        /// token; otherwise the profile, menus, catalog, cart and notifications are loaded too.
         /// </summary>
         public static async Task<bool> InitSession(bool forceRenew)
         {
