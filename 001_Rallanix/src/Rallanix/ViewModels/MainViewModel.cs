@@ -107,7 +107,7 @@ namespace Rallanix.ViewModels
             // The terms modal (it needs the galleries) opens while the customer's terms field is
             // missing or not "1"; its Accept pops it. Otherwise the pending reviews are looked for.
             var tycField = CustomerProfile.Instance.DynamicFields?.Find(it => it.Id == CustomerProfile.Instance.TyCId);
-            if (tycField == null || tycField.Value != "1")
+            if (tycField?.Value != "1")
             {
                 if (Shell.Current.Navigation.ModalStack.Count == 0)
                     await Shell.Current.Navigation.PushModalAsync(new Views.TyCModalPage());

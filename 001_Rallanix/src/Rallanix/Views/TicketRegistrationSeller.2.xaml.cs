@@ -455,8 +455,8 @@ namespace Rallanix.Views
                 var label2 = new Label { Style = Resource("ParagraphBold3") as Style, HorizontalOptions = LayoutOptions.Center,};
                 label2.SetBinding(Label.TextProperty, "Amount");
                 var label3 = new Label { Style = Resource("ParagraphBold3") as Style, HorizontalOptions = LayoutOptions.Center,};
-                // The third column is headed "Costo Unit." and bound to Quantity, the unit amount; the text is
-                // shown as the item formats it.
+                // The third column is headed "Costo Unit." and bound to Quantity, the unit amount;
+                // the text is shown as the item formats it.
                 label3.SetBinding(Label.TextProperty, "Quantity");
                 rowProduct.Children.Add(label1, 0, 0);
                 rowProduct.Children.Add(label2, 1, 0);
