@@ -1,4 +1,3 @@
-using System.Text.Json;
 using System.Text.Json.Nodes;
 using Backend;
 using Rallanix.Model.Profile;
@@ -13,25 +12,6 @@ namespace Rallanix.Tests;
 public class AccountTests(AppFixture app)
 {
     private const string Password = "Cuenta1234";
-
-    /// <summary>A fresh customer copied from a seeded one of the same kind, with no movements.</summary>
-    private static Customer NewCustomer(long seededId)
-    {
-        lock (BackendServer.Store.Lock)
-        {
-            var st = BackendServer.Store;
-            var c = JsonSerializer.Deserialize<Customer>(JsonSerializer.Serialize(st.CustomerById(seededId), Store.Json), Store.Json);
-            c.Id = st.NewId();
-            c.IdentityCard = c.UserName = "001" + c.Id.ToString("D10") + "Z";
-            c.Card = "5059" + c.Id;
-            c.Password = Password;
-            c.Surname = "Prueba" + c.Id;
-            c.PointsCharged = c.PointsUsed = 0;
-            c.ChargedCount = c.UsedCount = 0;
-            st.Data.Customers.Add(c);
-            return c;
-        }
-    }
 
     private static Movement AddMovement(Customer c, int kind, double charged, double discharged, DateTime date)
     {
@@ -81,7 +61,7 @@ public class AccountTests(AppFixture app)
     [Fact]
     public async Task MyAccountShowsTheBackendsBalanceAndRefreshReloadsIt()
     {
-        var c = NewCustomer(1001);
+        var c = AppFixture.NewCustomer(1001, Password);
         AddMovement(c, 2, 1500, 0, DateTime.Now.AddDays(-3));
         AddExchange(c, 3, 300);
         await app.LoginAsync(c.IdentityCard, Password);
@@ -106,7 +86,7 @@ public class AccountTests(AppFixture app)
     [Fact]
     public async Task MovementsListNewestFirstPagedByTwentyWithRedemptionsApart()
     {
-        var c = NewCustomer(1001);
+        var c = AppFixture.NewCustomer(1001, Password);
         for (int i = 0; i < 23; i++) AddMovement(c, 2, 10 + i, 0, DateTime.Now.AddDays(-40 + i));
         AddMovement(c, 7, 0, 50, DateTime.Now.AddDays(-60));
         AddMovement(c, 7, 0, 70, DateTime.Now.AddDays(-50));
@@ -133,7 +113,7 @@ public class AccountTests(AppFixture app)
     [Fact]
     public async Task SellerAccountHubShowsTheSellerAndOpensTicketMovements()
     {
-        var seller = NewCustomer(1002);
+        var seller = AppFixture.NewCustomer(1002, Password);
         await app.LoginAsync(seller.IdentityCard, Password);
         await Open("my_account_seller");
         var page = await app.WaitForPage<MyAccountSellerPage>();
@@ -150,7 +130,7 @@ public class AccountTests(AppFixture app)
     [Fact]
     public async Task SellerTicketMovementsInReviewApprovedAndRejectedPagedByTwenty()
     {
-        var seller = NewCustomer(1002);
+        var seller = AppFixture.NewCustomer(1002, Password);
         for (int i = 0; i < 22; i++) AddTicket(seller, "1", "R-" + i);
         AddTicket(seller, "6", "A-1");
         AddTicket(seller, "3", "X-1");

@@ -1,3 +1,4 @@
+using System.Text.Json;
 using AndroidHost;
 using Backend;
 using Rallanix.ViewModels;
@@ -74,6 +75,25 @@ public sealed class AppFixture : IAsyncLifetime
     public async Task WaitFor(Func<bool> condition, string what, int seconds = 30)
     {
         Assert.True(await Launcher.WaitUntilAsync(condition, TimeSpan.FromSeconds(seconds)), "Timed out waiting for " + what);
+    }
+
+    /// <summary>A fresh customer copied from a seeded one of the same kind, with no movements.</summary>
+    public static Customer NewCustomer(long seededId, string password)
+    {
+        lock (BackendServer.Store.Lock)
+        {
+            var st = BackendServer.Store;
+            var c = JsonSerializer.Deserialize<Customer>(JsonSerializer.Serialize(st.CustomerById(seededId), Store.Json), Store.Json);
+            c.Id = st.NewId();
+            c.IdentityCard = c.UserName = "001" + c.Id.ToString("D10") + "Z";
+            c.Card = "5059" + c.Id;
+            c.Password = password;
+            c.Surname = "Prueba" + c.Id;
+            c.PointsCharged = c.PointsUsed = 0;
+            c.ChargedCount = c.UsedCount = 0;
+            st.Data.Customers.Add(c);
+            return c;
+        }
     }
 
     /// <summary>The element and all its logical descendants.</summary>

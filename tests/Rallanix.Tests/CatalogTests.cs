@@ -54,9 +54,6 @@ public class CatalogTests(AppFixture app)
 
     private static Prize PrizeNamed(string name) => PrizesHolder.Instance.PrizesComplete.First(p => p.Name == name);
 
-    private static IEnumerable<Element> Descendants(Element e) =>
-        ((IElementController)e).LogicalChildren.SelectMany(c => Descendants(c).Prepend(c));
-
     /// <summary>A finger on the view: its tap gestures fire.</summary>
     private static void Tap(View view)
     {
@@ -135,9 +132,9 @@ public class CatalogTests(AppFixture app)
         Assert.Equal(["Licuadora"], await app.Main(() => Names(search.Prizes)));
         await app.Main(() =>
         {
-            var row = (View)((CollectionView)Descendants(search).First(e => e is CollectionView)).ItemTemplate.CreateContent();
+            var row = (View)((CollectionView)AppFixture.Tree(search).First(e => e is CollectionView)).ItemTemplate.CreateContent();
             row.BindingContext = search.Prizes[0];
-            Tap(Descendants(row).OfType<Image>().First(i => i.GestureRecognizers.Count > 0));
+            Tap(AppFixture.Tree(row).OfType<Image>().First(i => i.GestureRecognizers.Count > 0));
         });
         await Page<PrizeCartPage>();
         Assert.Equal([("Licuadora", 1)], await app.Main(() => Cart.Current.Items.Select(i => (i.Prize.Name, i.Quantity)).ToArray()));
@@ -166,22 +163,22 @@ public class CatalogTests(AppFixture app)
         var page = await OpenCategory("Herramientas");
         var filter = await app.Main(() => page.FindByName<LateralFilterView>("filter"));
         var fvm = (FilterViewModel)filter.BindingContext;
-        await app.Main(() => Descendants(page).OfType<Button>().First(b => b.Text == R("Filter")).SendClicked());
+        await app.Main(() => AppFixture.Tree(page).OfType<Button>().First(b => b.Text == R("Filter")).SendClicked());
         await app.Main(() =>
         {
             fvm.Catalog.Value = fvm.Catalogs.First(c => c.Id == 0);
             fvm.Category.Value = fvm.Categories.First(c => c.Description == "Electrónica");
             fvm.Order.Value = fvm.OrderList[1];
-            Descendants(filter).OfType<Button>().First(b => b.Text == R("Apply")).SendClicked();
+            AppFixture.Tree(filter).OfType<Button>().First(b => b.Text == R("Apply")).SendClicked();
         });
         await app.WaitFor(() => Names(CatalogViewModel.Current.Prizes).SequenceEqual(["Parlante de fiesta", "Audífonos"]), "electronics, descending");
-        await app.Main(() => Descendants(filter).OfType<Button>().First(b => b.Text == R("CleanFilter")).SendClicked());
+        await app.Main(() => AppFixture.Tree(filter).OfType<Button>().First(b => b.Text == R("CleanFilter")).SendClicked());
         await app.WaitFor(() => CatalogViewModel.Current.Prizes.Count == 6, "every prize after cleaning");
 
         await app.Main(() => filter.FindByName<Entry>("searchText").Text = "de LLAVES");
         await app.WaitFor(() => Names(CatalogViewModel.Current.Prizes).SequenceEqual(["Juego de llaves"]), "the text search");
         Assert.Equal(["Juego de llaves"], await app.Main(() => fvm.Data.Select(d => d.Name).ToArray()));
-        await app.Main(() => Tap((View)Descendants(filter).First(e => e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any(g => g.CommandParameter is PrizeSearch))));
+        await app.Main(() => Tap((View)AppFixture.Tree(filter).First(e => e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any(g => g.CommandParameter is PrizeSearch))));
         var detail = await Page<CatalogDetailPage>();
         Assert.Equal("Juego de llaves", await app.Main(() => ((CatalogDetailsViewModel)detail.BindingContext).Prize.Name));
     }
@@ -220,7 +217,7 @@ public class CatalogTests(AppFixture app)
         Assert.Equal(1450, await app.Main(() => Cart.Current.TotalPointsInKart));
         await app.Main(() => Cart.Current.RemoveInCartCommand.Execute(PrizeNamed("Juego de llaves")));
         Assert.Equal((3, 1200), await app.Main(() => (Cart.Current.ItemsInKart, Cart.Current.TotalPointsInKart)));
-        Assert.Contains(await app.Main(() => Descendants(kart).OfType<Label>().Select(l => l.Text).ToArray()),
+        Assert.Contains(await app.Main(() => AppFixture.Tree(kart).OfType<Label>().Select(l => l.Text).ToArray()),
             t => t?.Contains(1200.ToString("#,##0")) == true);
 
         await app.Launcher.SleepAsync();
@@ -351,7 +348,7 @@ public class CatalogTests(AppFixture app)
     private static PrizeDeliveredView OpenCard(Rallanix.Model.PrizeStatus.ProductStatus prize)
     {
         var card = new PrizeDeliveredView { BindingContext = prize };
-        Tap((View)Descendants(card).OfType<Xamarin.CommunityToolkit.UI.Views.Expander>().Single().Children[0]);
+        Tap((View)AppFixture.Tree(card).OfType<Xamarin.CommunityToolkit.UI.Views.Expander>().Single().Children[0]);
         return card;
     }
 

@@ -1,5 +1,4 @@
 using System.Reflection;
-using System.Text.Json;
 using Backend;
 using Rallanix.DynamicResources;
 using Rallanix.ViewModels;
@@ -62,7 +61,7 @@ public class SellerTests(AppFixture app)
     [Fact]
     public async Task SellerRegistersASaleAndTheCustomerEarnsThePoints()
     {
-        var customer = NewFinalUser();
+        var customer = AppFixture.NewCustomer(1001, AppFixture.CustomerPassword);
         double before = customer.PointsCharged;
         var page = await OpenAsSeller<SaleRegistrationPage>("sale_registration");
         var vm = (SearchUserSaleRegistrationViewModel)page.BindingContext;
@@ -206,21 +205,6 @@ public class SellerTests(AppFixture app)
         {
             Assert.Equal(0xFF, stream.ReadByte());
             Assert.Equal(0xD8, stream.ReadByte());
-        }
-    }
-
-    static Customer NewFinalUser()
-    {
-        lock (BackendServer.Store.Lock)
-        {
-            var st = BackendServer.Store;
-            var c = JsonSerializer.Deserialize<Customer>(JsonSerializer.Serialize(st.CustomerById(1001), Store.Json), Store.Json);
-            c.Id = st.NewId();
-            c.IdentityCard = c.UserName = NewDocument();
-            c.Card = "5059" + c.Id;
-            c.Surname = "Venta" + c.Id;
-            st.Data.Customers.Add(c);
-            return c;
         }
     }
 

@@ -137,17 +137,9 @@ public class SessionTests(AppFixture app)
     [Fact]
     public async Task TermsModalOpensUntilTheCustomerAcceptsThem()
     {
-        Customer c;
-        lock (BackendServer.Store.Lock) // a customer who has not accepted the terms (no field 20)
-        {
-            var st = BackendServer.Store;
-            c = System.Text.Json.JsonSerializer.Deserialize<Customer>(System.Text.Json.JsonSerializer.Serialize(st.CustomerById(1003), Store.Json), Store.Json);
-            c.Id = st.NewId();
-            c.IdentityCard = c.UserName = "001" + c.Id.ToString("D10") + "T";
-            c.Card = "5059" + c.Id;
-            (c.AreaStatus, c.Password) = (1, "Terminos123");
-            st.Data.Customers.Add(c);
-        }
+        var c = AppFixture.NewCustomer(1003, "Terminos123"); // has not accepted the terms (no field 20)
+        lock (BackendServer.Store.Lock)
+            c.AreaStatus = 1; // activated
         await app.LoginAsync(c.IdentityCard, c.Password);
         var modal = await app.WaitForPage<Views.TyCModalPage>();
         Assert.Contains("acepta las reglas", await app.Main(() => ((HtmlWebViewSource)modal.FindByName<WebView>("browser").Source).Html));
