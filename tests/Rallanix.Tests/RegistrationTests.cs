@@ -3,6 +3,7 @@ using Backend;
 using Rallanix.ViewModels;
 using Rallanix.Views;
 using Rallanix.Views.Login;
+using Rallanix.Views.Template.Entry;
 using VerifyCodePage = Rallanix.Views.Login.Mexico.VerifyCodePage;
 
 namespace Rallanix.Tests;
@@ -59,6 +60,9 @@ public class RegistrationTests(AppFixture app)
         var vm = page.ViewModel;
         Assert.Equal("Rosa", await app.Main(() => vm.CustomerData.Name.Value));
         Assert.Equal(pre.Mobile[3..], await app.Main(() => vm.CustomerData.MobileNumber.Value));
+        // The form's boxes show the stored state and birth date.
+        await app.WaitFor(() => AppFixture.Tree(page).OfType<PickerSearchFormView>().First(v => v.Field == vm.CustomerData.State).SelectedItem?.PickerDescription == "León"
+            && AppFixture.Tree(page).OfType<DateFormView>().First(v => v.Field == vm.CustomerData.DateOfBirth).Date == new DateTime(1990, 5, 5), "León and the birth date in the boxes");
         await app.Main(() => { vm.CustomerData.Password.Value = vm.CustomerData.ConfirmPassword.Value = NewPassword; vm.SaveCommand.Execute(null); });
         var verify = await app.WaitForPage<VerifyCodePage>();
 

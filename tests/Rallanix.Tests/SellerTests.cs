@@ -1,6 +1,7 @@
 using System.Reflection;
 using Backend;
 using Rallanix.DynamicResources;
+using Rallanix.Model.Entry;
 using Rallanix.ViewModels;
 using Rallanix.ViewModels.SaleRegistration;
 using Rallanix.Views;
@@ -118,13 +119,20 @@ public class SellerTests(AppFixture app)
         await app.Main(() => vm.UploadFileCommand.Execute(null));
         await WaitForToast(vm, R("PhotoRequired"));
 
-        string number = Random.Shared.Next(100_000, 999_999).ToString();
-        await TakePhoto(vm.TakePhotoCommand, () => vm.Source);
-        await app.Main(() => { vm.Branch.Value = vm.Branches.First(b => b.id == 3); vm.TicketNumber.Value = number; vm.UploadFileCommand.Execute(null); });
-        await app.WaitFor(() => !vm.Photo && vm.Branch.Value == null && vm.TicketNumber.Value == null && !vm.Block, "the form reset");
-        Assert.Equal(R("TicketSuccess"), await app.Main(() => vm.ToastModal.Text));
-        var ticket = Ticket(number);
-        Assert.Equal((3L, 1002L, "customer", number + ".jpg"), (ticket.ShopId, ticket.CustomerId, ticket.Kind, ticket.File));
+        // Two tickets in a row at the same store, picked in its box each time.
+        for (int i = 0; i < 2; i++)
+        {
+            string number = Random.Shared.Next(100_000, 999_999).ToString();
+            await TakePhoto(vm.TakePhotoCommand, () => vm.Source);
+            await Pick(page, vm.Branch, await app.Main(() => vm.Branches.First(b => b.id == 3)));
+            await app.Main(() => { vm.TicketNumber.Value = number; vm.UploadFileCommand.Execute(null); });
+            await app.WaitFor(() => !vm.Photo && vm.Branch.Value == null && vm.TicketNumber.Value == null && !vm.Block, "the form reset");
+            Assert.Equal(R("TicketSuccess"), await app.Main(() => vm.ToastModal.Text));
+            var ticket = Ticket(number);
+            Assert.Equal((3L, 1002L, "customer", number + ".jpg"), (ticket.ShopId, ticket.CustomerId, ticket.Kind, ticket.File));
+            Assert.Null(await app.Main(() => Box(page, vm.Branch).SelectedItem));
+            await app.WaitFor(() => !vm.ToastModal.Block, "the message to close");
+        }
     }
 
     [Fact]
@@ -144,20 +152,20 @@ public class SellerTests(AppFixture app)
         });
         await WaitForToast(vm, R("ProductListRequired"));
 
-        await app.Main(() =>
+        // Each product is picked in the box, which is emptied when the product is added.
+        foreach (var (code, quantity, amount) in new[] { ("G002", "4", "120.5"), ("G001", "2", "80") })
         {
-            vm.Product.Value = vm.Products.First(p => p.Code == "G002");
-            vm.ProductNumber.Value = "4";
-            vm.ProductAmount.Value = "120.5";
-            vm.AddProductCommand.Execute(null);
-        });
+            await Pick(page, vm.Product, await app.Main(() => vm.Products.First(p => p.Code == code)));
+            await app.Main(() => { vm.ProductNumber.Value = quantity; vm.ProductAmount.Value = amount; vm.AddProductCommand.Execute(null); });
+            Assert.Null(await app.Main(() => Box(page, vm.Product).SelectedItem));
+        }
         // the summary's row: code, quantity and unit amount
         Assert.Contains("G002 | 4 | 120.5", await app.Main(() => AppFixture.Tree(page).OfType<Grid>()
             .Select(g => string.Join(" | ", g.Children.OfType<Label>().Select(l => l.Text))).ToArray()));
         await app.Main(() => vm.UploadFileCommand.Execute(null));
         await app.WaitForPage<SuccessPage>();
         var ticket = Ticket(number);
-        Assert.Equal(("G002", 4), (ticket.Products[0]["id"]?.ToString(), (int)ticket.Products[0]["amount"]));
+        Assert.Equal(new[] { ("G002", 4), ("G001", 2) }, ticket.Products.Select(p => (p["id"]?.ToString(), (int)p["amount"])));
 
         await app.Main(() => AppShellViewModel.Instance.GoToCommand.Execute("my_account_seller"));
         var hub = await app.WaitForPage<MyAccountSellerPage>();
@@ -175,6 +183,11 @@ public class SellerTests(AppFixture app)
         await app.Main(() => AppShellViewModel.Instance.GoToCommand.Execute(section));
         return await app.WaitForPage<T>();
     }
+
+    /// <summary>Picks an item in the search box of that field, as its selection page does.</summary>
+    Task Pick(Page page, object field, IPickerObjectSelected item) => app.Main(() => Box(page, field).SetSelected(item));
+
+    static PickerSearchFormView Box(Page page, object field) => AppFixture.Tree(page).OfType<PickerSearchFormView>().First(v => v.Field == field);
 
     async Task WaitForToast(BaseViewModel vm, string text)
     {

@@ -221,7 +221,7 @@ namespace Rallanix.Views
             branchFormView.SetBinding(Template.Entry.PickerSearchFormView.FieldProperty, "Branch");
             branchFormView.SetBinding(Template.Entry.PickerSearchFormView.ItemsProperty, "Branches");
             branchFormView.SetBinding(Template.Entry.PickerSearchFormView.ShowMessageProperty, "Branch.ShowRequired");
-            branchFormView.SetBinding(Template.Entry.PickerSearchFormView.SelectedItemProperty, "Branch.Value");
+            branchFormView.SetBinding(Template.Entry.PickerSearchFormView.SelectedItemProperty, "Branch.Value", BindingMode.TwoWay);
             Grid.SetRow(branchFormView, 3);
 
             gridSeller.Children.Add(branchFormView);
@@ -284,7 +284,7 @@ namespace Rallanix.Views
             productFiltered.SetBinding(Template.Entry.PickerSearchFormView.FieldProperty, "Product");
             productFiltered.SetBinding(Template.Entry.PickerSearchFormView.ItemsProperty, "Products");
             productFiltered.SetBinding(Template.Entry.PickerSearchFormView.ShowMessageProperty, "Product.ShowRequired");
-            productFiltered.SetBinding(Template.Entry.PickerSearchFormView.SelectedItemProperty, "Product.Value");
+            productFiltered.SetBinding(Template.Entry.PickerSearchFormView.SelectedItemProperty, "Product.Value", BindingMode.TwoWay);
             Grid.SetRow(productFiltered, 1);
             Grid.SetColumnSpan(productFiltered, 2);
 
