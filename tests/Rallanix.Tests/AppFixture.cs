@@ -99,6 +99,10 @@ public sealed class AppFixture : IAsyncLifetime
     /// <summary>The element and all its logical descendants.</summary>
     public static IEnumerable<Element> Tree(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Tree));
 
+    /// <summary>The page's search box of that field.</summary>
+    public static Views.Template.Entry.PickerSearchFormView Box(Page page, object field) =>
+        Tree(page).OfType<Views.Template.Entry.PickerSearchFormView>().First(v => v.Field == field);
+
     /// <summary>The page on screen (a modal one when open).</summary>
     public Task<Page> Shown() => Launcher.GetShownPageAsync();
 

@@ -79,9 +79,16 @@ public class CatalogTests(AppFixture app)
         return await Page<CatalogPage>();
     }
 
-    /// <summary>From the cart to the delivery page, its shops and states loaded.</summary>
-    private async Task<(PrizeDeliveryPage, PrizeDeliveryDataViewModel)> Checkout()
+    /// <summary>
+    /// Adds the category's prize to the cart from its detail page, then checks out to the delivery
+    /// page, its shops and states loaded.
+    /// </summary>
+    private async Task<(PrizeDeliveryPage, PrizeDeliveryDataViewModel)> Checkout(string category, string prize)
     {
+        await OpenCategory(category);
+        await app.Main(() => CatalogViewModel.Current.ShowDetailCommand.Execute(PrizeNamed(prize)));
+        var detail = await Page<CatalogDetailPage>();
+        await app.Main(() => ((CatalogDetailsViewModel)detail.BindingContext).AddToCartCommand.Execute(null));
         var kart = await Page<PrizeCartPage>();
         await app.Main(() => kart.ViewModel.CheckOutCommand.Execute(null));
         var page = await Page<PrizeDeliveryPage>();
@@ -232,11 +239,7 @@ public class CatalogTests(AppFixture app)
     public async Task RedeemToAnAddressDeductsThePoints()
     {
         var c = await LoginNew(4600);
-        await OpenCategory("Herramientas");
-        await app.Main(() => CatalogViewModel.Current.ShowDetailCommand.Execute(PrizeNamed("Taladro percutor")));
-        var detail = await Page<CatalogDetailPage>();
-        await app.Main(() => ((CatalogDetailsViewModel)detail.BindingContext).AddToCartCommand.Execute(null));
-        var (page, vm) = await Checkout();
+        var (page, vm) = await Checkout("Herramientas", "Taladro percutor");
         await app.Main(() =>
         {
             Tap(page.FindByName<Plugin.InputKit.Shared.Controls.RadioButton>("addressRadio"));
@@ -268,11 +271,7 @@ public class CatalogTests(AppFixture app)
     public async Task RedeemAtAShopAndTheServersMessageWithoutPoints()
     {
         var c = await LoginNew(1000);
-        await OpenCategory("Electrónica");
-        await app.Main(() => CatalogViewModel.Current.ShowDetailCommand.Execute(PrizeNamed("Audífonos")));
-        var detail = await Page<CatalogDetailPage>();
-        await app.Main(() => ((CatalogDetailsViewModel)detail.BindingContext).AddToCartCommand.Execute(null));
-        var (_, vm) = await Checkout();
+        var (_, vm) = await Checkout("Electrónica", "Audífonos");
         await app.Main(() =>
         {
             vm.Branch.Value = vm.Branch.Options.First(b => b.PickerDescription.Contains("Occidente"));

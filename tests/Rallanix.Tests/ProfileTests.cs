@@ -21,8 +21,8 @@ public class ProfileTests(AppFixture app)
         var p = page.ViewModel.Profile;
         await app.WaitFor(() => p.InitEdit, "the profile loaded");
         // The pickers on screen show the loaded state, city and colony.
-        Assert.Equal(new long[] { 1, 101, 10101 }, await app.Main(() => Find<Views.Template.Entry.PickerSearchFormView>(page).Select(v => v.SelectedItem.GetSelectedId())
-            .Append(Find<Views.Template.Entry.PickerFormView>(page).First(v => v.Field == p.Colony).SelectedItem.GetSelectedId()).ToArray()));
+        Assert.Equal(new long[] { 1, 101, 10101 }, await app.Main(() => AppFixture.Tree(page).OfType<Views.Template.Entry.PickerSearchFormView>().Select(v => v.SelectedItem.GetSelectedId())
+            .Append(AppFixture.Tree(page).OfType<Views.Template.Entry.PickerFormView>().First(v => v.Field == p.Colony).SelectedItem.GetSelectedId()).ToArray()));
         Assert.Equal(c.Mobile[3..], await app.Main(() => p.MobileNumber.Value));
 
         await app.Main(() => { p.ZipCode.Value = "123"; p.MobileNumber.Value = "1234"; p.Email.Value = "no-mail"; p.SaveCommand.Execute(null); });
@@ -144,12 +144,9 @@ public class ProfileTests(AppFixture app)
     /// <summary>Taps the survey's radio option with the label.</summary>
     private static void Tap(Element root, string label)
     {
-        var radio = Find<Plugin.InputKit.Shared.Controls.RadioButton>(root).First(r => r.Text == label);
+        var radio = AppFixture.Tree(root).OfType<Plugin.InputKit.Shared.Controls.RadioButton>().First(r => r.Text == label);
         ((TapGestureRecognizer)radio.GestureRecognizers[0]).SendTapped(radio);
     }
-
-    private static IEnumerable<T> Find<T>(Element e) where T : Element =>
-        (e is T t ? new[] { t } : Enumerable.Empty<T>()).Concat(((IElementController)e).LogicalChildren.SelectMany(Find<T>));
 
     private async Task<EditProfilePage> OpenEditProfile(string account)
     {

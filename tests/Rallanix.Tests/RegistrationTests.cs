@@ -61,7 +61,7 @@ public class RegistrationTests(AppFixture app)
         Assert.Equal("Rosa", await app.Main(() => vm.CustomerData.Name.Value));
         Assert.Equal(pre.Mobile[3..], await app.Main(() => vm.CustomerData.MobileNumber.Value));
         // The form's boxes show the stored state and birth date.
-        await app.WaitFor(() => AppFixture.Tree(page).OfType<PickerSearchFormView>().First(v => v.Field == vm.CustomerData.State).SelectedItem?.PickerDescription == "León"
+        await app.WaitFor(() => AppFixture.Box(page, vm.CustomerData.State).SelectedItem?.PickerDescription == "León"
             && AppFixture.Tree(page).OfType<DateFormView>().First(v => v.Field == vm.CustomerData.DateOfBirth).Date == new DateTime(1990, 5, 5), "León and the birth date in the boxes");
         await app.Main(() => { vm.CustomerData.Password.Value = vm.CustomerData.ConfirmPassword.Value = NewPassword; vm.SaveCommand.Execute(null); });
         var verify = await app.WaitForPage<VerifyCodePage>();

@@ -130,7 +130,7 @@ public class SellerTests(AppFixture app)
             Assert.Equal(R("TicketSuccess"), await app.Main(() => vm.ToastModal.Text));
             var ticket = Ticket(number);
             Assert.Equal((3L, 1002L, "customer", number + ".jpg"), (ticket.ShopId, ticket.CustomerId, ticket.Kind, ticket.File));
-            Assert.Null(await app.Main(() => Box(page, vm.Branch).SelectedItem));
+            Assert.Null(await app.Main(() => AppFixture.Box(page, vm.Branch).SelectedItem));
             await app.WaitFor(() => !vm.ToastModal.Block, "the message to close");
         }
     }
@@ -157,7 +157,7 @@ public class SellerTests(AppFixture app)
         {
             await Pick(page, vm.Product, await app.Main(() => vm.Products.First(p => p.Code == code)));
             await app.Main(() => { vm.ProductNumber.Value = quantity; vm.ProductAmount.Value = amount; vm.AddProductCommand.Execute(null); });
-            Assert.Null(await app.Main(() => Box(page, vm.Product).SelectedItem));
+            Assert.Null(await app.Main(() => AppFixture.Box(page, vm.Product).SelectedItem));
         }
         // the summary's row: code, quantity and unit amount
         Assert.Contains("G002 | 4 | 120.5", await app.Main(() => AppFixture.Tree(page).OfType<Grid>()
@@ -185,9 +185,7 @@ public class SellerTests(AppFixture app)
     }
 
     /// <summary>Picks an item in the search box of that field, as its selection page does.</summary>
-    Task Pick(Page page, object field, IPickerObjectSelected item) => app.Main(() => Box(page, field).SetSelected(item));
-
-    static PickerSearchFormView Box(Page page, object field) => AppFixture.Tree(page).OfType<PickerSearchFormView>().First(v => v.Field == field);
+    Task Pick(Page page, object field, IPickerObjectSelected item) => app.Main(() => AppFixture.Box(page, field).SetSelected(item));
 
     async Task WaitForToast(BaseViewModel vm, string text)
     {
