@@ -109,6 +109,8 @@ namespace Rallanix.Control
         {
             var view = (LinePicker)bindable;
             view.Picker.ItemsSource = (IList)newValue;
+            if (view.SelectedItem != null && newValue != null)
+                view.Picker.SelectedIndex = ((IList)newValue).IndexOf(view.SelectedItem);
         }
 
         public BindingBase ItemDisplayBinding
@@ -166,7 +168,7 @@ namespace Rallanix.Control
         private static void SelectedItemPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var view = (LinePicker)bindable;
-            int index = view.Picker.ItemsSource.IndexOf((IPickerObjectSelected)newValue);
+            int index = view.Picker.ItemsSource?.IndexOf((IPickerObjectSelected)newValue) ?? -1;
             view.Picker.SelectedIndex = index;
         }
 
