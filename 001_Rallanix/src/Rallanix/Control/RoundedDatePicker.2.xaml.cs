@@ -14,6 +14,13 @@ namespace Rallanix.Control
             // The inner picker renders its Format string as its text, so the localized prompt
             // appears as a placeholder until a date is set.
             datePicker.Format = AppResources.PickerSelect;
+            // With no date chosen yet, closing the picker takes the date it holds, since
+            // DateSelected is not raised when that date is left as it is.
+            datePicker.Unfocused += (s, e) =>
+            {
+                if (Date == null)
+                    datePicker_DateSelected(datePicker, new DateChangedEventArgs(datePicker.Date, datePicker.Date));
+            };
         }
 
         /// <summary>

@@ -21,6 +21,13 @@ namespace Rallanix.Control
             // The inner DatePicker always holds a date, so the format string is set to the prompt
             // text to show that prompt until a date is chosen.
             datePicker.Format = AppResources.DatePickerSelect;
+            // With no date chosen yet, closing the picker takes the date it holds, since
+            // DateSelected is not raised when that date is left as it is.
+            datePicker.Unfocused += (s, e) =>
+            {
+                if (Date == null)
+                    datePicker_DateSelected(datePicker, new DateChangedEventArgs(datePicker.Date, datePicker.Date));
+            };
         }
 
         #region Events
