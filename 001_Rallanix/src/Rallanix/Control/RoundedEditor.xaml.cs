@@ -26,12 +26,12 @@ namespace Rallanix.Control
             BindableProperty.Create("Placeholder", typeof(string), typeof(RoundedEditor), "", BindingMode.OneWay, null, PlaceholderPropertyChanged);
 
         /// <summary>
-        /// Calls ToString on the new value, so binding Placeholder to null throws here.
+        /// Calls ToString on the new value; a null value is passed through as null.
         /// </summary>
         static void PlaceholderPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var control = (RoundedEditor)bindable;
-            control.editor.Placeholder = newValue.ToString();
+            control.editor.Placeholder = newValue?.ToString();
         }
 
         #endregion

@@ -5,8 +5,7 @@ namespace Rallanix.Control
     public partial class RoundedEntry : ContentView
     {
         /// <summary>
-        /// Defaults to an empty string because the handler calls newValue.ToString(), which would
-        /// throw if the value were null.
+        /// Defaults to an empty string; a null value is passed to the entry as null.
         /// </summary>
         public static BindableProperty PlaceholderProperty = BindableProperty.Create(nameof(Placeholder), typeof(string),
             typeof(RoundedEntry), "", BindingMode.OneWay, null, PlaceholderPropertyChanged);
@@ -34,7 +33,7 @@ namespace Rallanix.Control
         private static void PlaceholderPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var control = (RoundedEntry)bindable;
-            control.entry.Placeholder = newValue.ToString();
+            control.entry.Placeholder = newValue?.ToString();
         }
 
         /// <summary>
