@@ -175,9 +175,8 @@ namespace Rallanix.Control
         {
             var pickerTest = (RoundedPicker)bindable;
             // IndexOf gives -1 for a value not in the list, or for null, so the picker's selection
-            // is cleared. Items must be set before SelectedItem, because ItemsSource is
-            // dereferenced here without a null check.
-            var selectedIndex = pickerTest.Picker.ItemsSource.IndexOf((IPickerObjectSelected)newValue);
+            // is cleared. While Items is not yet set, the index is also -1.
+            var selectedIndex = pickerTest.Picker.ItemsSource?.IndexOf((IPickerObjectSelected)newValue) ?? -1;
             pickerTest.Picker.SelectedIndex = selectedIndex;
         }
 
