@@ -213,7 +213,7 @@ namespace Rallanix.DynamicResources
 
                     // The service reports "enabled", while the entry takes "read only", hence the
                     // negation.
-                    DynamicEntry customerField = new DynamicEntry(field.Flags.IsVisible, !field.Flags.IsEnabled, field.Flags.IsMandatory)
+                    DynamicEntry customerField = new DynamicEntry(field.Flags.IsVisible, readOnly || !field.Flags.IsEnabled, field.Flags.IsMandatory)
                     {
                         Id = field.Id,
                         CampaignId = field.CampaignId,
