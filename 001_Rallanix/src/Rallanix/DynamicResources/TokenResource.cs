@@ -146,7 +146,8 @@ namespace Rallanix.DynamicResources
                 LoginRP loginBackOfficeRP = await loginBackOfficeRQ.Send();
 
                 // Guardar esos tokens
-                return synchroBackOfficeRP.SessionId;
+                if (loginBackOfficeRP.AnswerCode == 0)
+                    return synchroBackOfficeRP.SessionId;
             }
 
             return null;
