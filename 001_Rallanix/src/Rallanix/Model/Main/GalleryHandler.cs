@@ -12,8 +12,8 @@ using System.Threading.Tasks;
 namespace Rallanix.Model.Main
 {
     /// <summary>
-    /// Singleton that loads the banner galleries, reusing a one-hour file cache shared by all
-    /// categories.
+    /// Singleton that loads the banner galleries, reusing a one-hour file cache kept per
+    /// category.
     /// </summary>
     public class GalleryHandler
     {
@@ -27,18 +27,18 @@ namespace Rallanix.Model.Main
         public async Task SearchGalleriesOptions(string categoryCard)
         {
             GalleryResponse response;
-            // The cache key ignores categoryCard, so within the hour any category gets whichever
-            // gallery was cached first.
-            if (!Barrel.Current.IsExpired(CacheKey)) // check cache FIRST
+            // The cache key includes categoryCard, so each category keeps its own gallery.
+            string categoryKey = CacheKey + "_" + categoryCard;
+            if (!Barrel.Current.IsExpired(categoryKey)) // check cache FIRST
             {
-                response = Barrel.Current.Get<GalleryResponse>(CacheKey);
+                response = Barrel.Current.Get<GalleryResponse>(categoryKey);
             }
             else
             {
                 response = await CallGalleriesService(categoryCard);
                 // Whatever the service returns, including a failed or null response, is cached for
                 // an hour.
-                Barrel.Current.Add(CacheKey, response, TimeSpan.FromHours(1));
+                Barrel.Current.Add(categoryKey, response, TimeSpan.FromHours(1));
             }
 
             Gallery = response;
