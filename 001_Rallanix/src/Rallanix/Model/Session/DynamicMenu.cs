@@ -53,7 +53,7 @@ namespace Rallanix.Model.Session
                                                                     {"Type",Configuration.Configuration.Instance.MenuLateral }
                                                                 });
 
-            // A null response makes the flag checks below throw when they read MenuJSON.
+            // A null response leaves MenuJSON null, and the flag checks below then report false.
             MenuJSON = response;
             HasCatalogPrize();
             HasNotifications();        
@@ -80,7 +80,7 @@ namespace Rallanix.Model.Session
         /// </summary>
         public bool HasNotifications()
         {
-            bool result = MenuJSON.response?.Find(it => it.MenuSectionApp == "notifications") != null;
+            bool result = MenuJSON?.response?.Find(it => it.MenuSectionApp == "notifications") != null;
             ShowNotification = result;
             return result;
         }
@@ -90,7 +90,7 @@ namespace Rallanix.Model.Session
         /// </summary>
         public bool HasCatalogPrize()
         {
-            bool result = MenuJSON.response?.Find(it => it.MenuSectionApp == "catalog") != null;
+            bool result = MenuJSON?.response?.Find(it => it.MenuSectionApp == "catalog") != null;
             ShowPrizes = result;
             return result;
         }
