@@ -10,11 +10,12 @@ using System.Threading.Tasks;
 namespace Rallanix.Model
 {
     /// <summary>
-    /// Singleton that loads the branch list and caches it on the device under one MonkeyCache key.
+    /// Singleton that loads the branch list and caches it on the device under MonkeyCache keys.
     /// </summary>
     public class ShopsHolder
     {
         private string CacheKey { get; } = "BRANCHS_CMS";
+        private string JsonCacheKey { get; } = "BRANCHS_CMS_JSON";
 
         public static ShopsHolder Instance { get; } = new ShopsHolder();
         private ShopsHolder()
@@ -23,8 +24,8 @@ namespace Rallanix.Model
         }
 
         /// <summary>
-        /// Loads shops from the ticket JSON service and caches them for one hour, overwriting any
-        /// list stored by SearchShops under the same key.
+        /// Loads shops from the ticket JSON service and caches them for one hour under a key
+        /// separate from the one used by SearchShops.
         /// </summary>
         public async Task<List<SHOP>> SearchShopsJSON()
         {
@@ -34,7 +35,7 @@ namespace Rallanix.Model
 
             // OfType drops null entries; a null shops array makes this throw.
             List<SHOP> shops = productJSON.shops.OfType<SHOP>().ToList();
-            Barrel.Current.Add(CacheKey, shops, TimeSpan.FromHours(1));
+            Barrel.Current.Add(JsonCacheKey, shops, TimeSpan.FromHours(1));
 
             return shops;
         }
@@ -45,8 +46,8 @@ namespace Rallanix.Model
         /// </summary>
         public async Task<List<WSClient.Model.Shop>> SearchShops()
         {
-            // Both methods share one key but store different element types, so the cached data
-            // must match the type read here.
+            // The methods store different element types under separate keys, so the cached data
+            // matches the type read here.
             if (!(Barrel.Current.IsExpired(key: CacheKey)) && Barrel.Current.Get<List<WSClient.Model.Shop>>(CacheKey).Count > 0)
             {
                 return Barrel.Current.Get<List<WSClient.Model.Shop>>(CacheKey); 
