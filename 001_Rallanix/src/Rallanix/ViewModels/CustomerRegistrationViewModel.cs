@@ -139,12 +139,13 @@ namespace Rallanix.ViewModels
         
         public async Task SearchCustomerData()
         {
-            // Block is left raised when branch loading or field loading fails, since those paths
-            // return before it is cleared.
+            // Block is cleared on every return path, including when branch loading or field
+            // loading fails.
             this.Block = true;
             if(!await SearchBranches())
             {
                 ShowView = false;
+                this.Block = false;
                 return;
             }
             // Field attributes are fetched only when the shared customer data has no Name field
@@ -161,6 +162,7 @@ namespace Rallanix.ViewModels
             {
                 ShowView = false;
                 ShowRegisterView = false;
+                this.Block = false;
                 return;
             }
             // Values are wiped on every visit, so a partly filled form from an earlier visit is
