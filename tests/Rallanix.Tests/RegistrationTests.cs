@@ -56,6 +56,7 @@ public class RegistrationTests(AppFixture app)
     public async Task PreloadedCustomerActivatesTheAccountAndLogsIn()
     {
         var pre = AddCustomer(areaStatus: 0, password: null);
+        lock (BackendServer.Store.Lock) pre.Promotions = false;
         var (page, _, _) = await OpenRegistration(pre.IdentityCard);
         var vm = page.ViewModel;
         Assert.Equal("Rosa", await app.Main(() => vm.CustomerData.Name.Value));
@@ -72,6 +73,8 @@ public class RegistrationTests(AppFixture app)
         await app.Main(() => { verify.ViewModel.Code.Value = LastCode(pre.Mobile); verify.ViewModel.VerifyCodeCommand.Execute(null); });
         await LeaveSuccessPage();
         Assert.Equal(1, Customer(pre.IdentityCard).AreaStatus);
+        // The refused promotions consent stays refused.
+        Assert.False(Customer(pre.IdentityCard).Promotions);
         await app.LoginAsync(pre.IdentityCard, NewPassword);
     }
 

@@ -190,20 +190,20 @@ namespace Rallanix.ViewModels
             if (TypeRegister == TypeRegister.FIRST_LOGIN)
             {
                 CustomerTerminal profile = CompleteCustomerProfile.Instance.Profile;
-                // Zero means no level was stored. First() throws if a stored id is missing from
-                // the loaded list.
-                if (profile.PersonalInfo.GeoLevel1 != 0)
+                // Zero or null means no level was stored. First() throws if a stored id is missing
+                // from the loaded list.
+                if ((profile.PersonalInfo.GeoLevel1 ?? 0) != 0)
                 {
                     CustomerData.State.Value = States.Where(it => it.Id == profile.PersonalInfo.GeoLevel1.Value).First();
                     // Awaited so Delegations is filled before the stored delegation is looked up
                     // in it.
                     await ChangeState();
                 }
-                if (profile.PersonalInfo.GeoLevel2 != 0)
+                if ((profile.PersonalInfo.GeoLevel2 ?? 0) != 0)
                 {
                     CustomerData.Delegation.Value = Delegations.Where(it => it.Id == profile.PersonalInfo.GeoLevel2.Value).First();
                 }
-                if (profile.PersonalInfo.GeoLevel3 != 0)
+                if ((profile.PersonalInfo.GeoLevel3 ?? 0) != 0)
                 {
                     // Colonies is never filled in this class, so this lookup only finds what
                     // another caller has added.
@@ -241,8 +241,8 @@ namespace Rallanix.ViewModels
             CustomerData.ZipCode.Value = profile.PersonalInfo.Zip;
             CustomerData.Gender.Value = profile.PersonalInfo.Gender;
             CustomerData.Email.Value = profile.PersonalInfo.MailContactData;
-            CustomerData.TermsAndContitions.Value = profile.PersonalInfo.Privacy.UsedForPromotions.Value;
-            CustomerData.UseOfDataForPromotions.Value = profile.PersonalInfo.Privacy.UsedForStatistics.Value;
+            CustomerData.TermsAndContitions.Value = profile.PersonalInfo.Privacy.UsedForStatistics.Value;
+            CustomerData.UseOfDataForPromotions.Value = profile.PersonalInfo.Privacy.UsedForPromotions.Value;
             CustomerData.UseOfDataToBeShared.Value = profile.PersonalInfo.Privacy.UsedByOthers.Value;
 
             // Each dynamic field takes the stored value only when that value matches one of its
