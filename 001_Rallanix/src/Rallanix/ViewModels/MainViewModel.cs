@@ -167,13 +167,13 @@ namespace Rallanix.ViewModels
                 BannersModal.Clear();
             }
 
-            // Find returns null when no gallery has the configured id; the property accesses below
-            // assume both galleries exist.
-            Gallery modalGallery = GalleryHandler.Current.Gallery.response.Find(it => it.GalleryId == Configuration.Configuration.Instance.BannerHomeModal);
-            Gallery Gallery = GalleryHandler.Current.Gallery.response.Find(it => it.GalleryId == Configuration.Configuration.Instance.BannerHome);
+            // Find returns null when no gallery has the configured id; a missing gallery is skipped
+            // below.
+            Gallery modalGallery = GalleryHandler.Current.Gallery?.response?.Find(it => it.GalleryId == Configuration.Configuration.Instance.BannerHomeModal);
+            Gallery Gallery = GalleryHandler.Current.Gallery?.response?.Find(it => it.GalleryId == Configuration.Configuration.Instance.BannerHome);
 
             // Only galleries whose status is "SI" are shown.
-            if (modalGallery.GalleryBanners != null && modalGallery.GalleryStatus == "SI")
+            if (modalGallery?.GalleryBanners != null && modalGallery.GalleryStatus == "SI")
             {
                 foreach (GalleryBanner g in modalGallery.GalleryBanners)
                 {
@@ -181,7 +181,7 @@ namespace Rallanix.ViewModels
                 }
                 ShowModal = BannersModal.Count > 0 ? !ModalAlreadyShowed : false;
             }
-            if (Gallery.GalleryBanners != null && Gallery.GalleryStatus == "SI")
+            if (Gallery?.GalleryBanners != null && Gallery.GalleryStatus == "SI")
             {
                 // An empty active gallery gets one blank banner, so the carousel still has one
                 // item.
