@@ -35,13 +35,13 @@ namespace Rallanix.ViewModels
 
         /// <summary>
         /// Set from the navigation query value newsId. long.Parse throws on a non-numeric value. If
-        /// the cache has expired, News keeps its previous value, which may be null.
+        /// the cache holds no entry, News keeps its previous value, which may be null.
         /// </summary>
         public string NewsRequest
         {
             set
             {
-                if (!Barrel.Current.IsExpired("NEWS"))
+                if (Barrel.Current.Exists("NEWS"))
                     News = Barrel.Current.Get<List<NewEntry>>("NEWS").Find(it => it.Id == long.Parse(value));
             }
         }

@@ -40,14 +40,14 @@ namespace Rallanix.ViewModels
 
         /// <summary>
         /// Set from the navigation query value. long.Parse throws on a non-numeric value. If the
-        /// cache has expired, Promotion keeps its previous value, and Find returns null when no Id
-        /// matches.
+        /// cache holds no entry, Promotion keeps its previous value, and Find returns null when no
+        /// Id matches.
         /// </summary>
         public string PromotionRequest
         {
             set
             {
-                if (!Barrel.Current.IsExpired(PromotionsViewModel.CacheKey))
+                if (Barrel.Current.Exists(PromotionsViewModel.CacheKey))
                     Promotion = Barrel.Current.Get<List<Promotion>>(PromotionsViewModel.CacheKey).Find(it => it.Id == long.Parse(value));
             }
         }
