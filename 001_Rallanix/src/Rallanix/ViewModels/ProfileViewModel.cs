@@ -246,19 +246,19 @@ namespace Rallanix.ViewModels
             // The levels cascade in order. Delegations load only after a state is chosen, and
             // colonies only after a delegation, so each check depends on the list that the step
             // before it filled.
-            if (Customer.GeoLevel1!=0 && States.Any(it=>it.Id == Customer.GeoLevel1.Value))
+            if (Customer.GeoLevel1.GetValueOrDefault() != 0 && States.Any(it=>it.Id == Customer.GeoLevel1.Value))
             {
                 State.Value = States.Where(it => it.Id == Customer.GeoLevel1.Value).First();
                 // Passing false keeps the Delegations list from being cleared, but ChangeState
                 // still sets Delegation.Value to null.
                 await ChangeState(false);
             }
-            if (Customer.GeoLevel2 != 0 && Delegations.Any(it => it.Id == Customer.GeoLevel2.Value))
+            if (Customer.GeoLevel2.GetValueOrDefault() != 0 && Delegations.Any(it => it.Id == Customer.GeoLevel2.Value))
             {
                 Delegation.Value = Delegations.Where(it => it.Id == Customer.GeoLevel2.Value).First();
                 await ChangeColonies(false);
             }
-            if (Customer.GeoLevel3 != 0 && Colonies.Any(it => it.Id == Customer.GeoLevel3.Value))
+            if (Customer.GeoLevel3.GetValueOrDefault() != 0 && Colonies.Any(it => it.Id == Customer.GeoLevel3.Value))
             {
                 Colony.Value = Colonies.Where(it => it.Id == Customer.GeoLevel3.Value).First();
             }
