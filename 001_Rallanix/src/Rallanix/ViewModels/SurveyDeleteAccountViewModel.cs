@@ -304,10 +304,13 @@ namespace Rallanix.ViewModels
             request.CompleteStatusFilter = "2";
 
             var response = await request.Send();
-            // On a failed request Block stays true and Ready stays false, leaving the screen
-            // locked.
+            // On a failed request Ready stays false; an error is shown and Block is released.
             if (response.AnswerCode != 0)
+            {
+                ShowToastModal("Baja de cuenta", "Ha ocurrido un error al enviar la información.", ToastModal.Type.ERROR);
+                Block = false;
                 return;
+            }
 
             short count = 1;
             Poll = response.Polls.Find(it => it.Id == Configuration.Configuration.Instance.DELETE_ACCOUNT_POLL_ID.ToString());
