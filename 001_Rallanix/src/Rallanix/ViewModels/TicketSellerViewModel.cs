@@ -257,6 +257,8 @@ namespace Rallanix.ViewModels
                 return;
 
             Block = true;
+            try
+            {
 
             // The photo file is opened only after Validate has confirmed that Photo is true.
             FileStream fs = new FileStream(PathName, FileMode.Open, FileAccess.Read);
@@ -282,7 +284,7 @@ namespace Rallanix.ViewModels
             var r = await PostRequest.PostFormUrlEncoded(Configuration.Configuration.Instance.TicketRecordURL, request, fs, "file", TicketNumber.Value + FileName);
             // Success is detected by searching the raw response text for a status of 200, not by
             // parsing the JSON.
-            if (r.Contains("\"status\":200"))
+            if (r != null && r.Contains("\"status\":200"))
             {
                 // Navigation happens before the form reset. The date and any half-filled product
                 // inputs are not cleared.
@@ -299,8 +301,11 @@ namespace Rallanix.ViewModels
             {
                 ShowToastModal(AppResources.TicketRegistration, AppResources.TicketFailure, ToastModal.Type.ERROR);
             }
-
-            Block = false;
+            }
+            finally
+            {
+                Block = false;
+            }
         }
     }
 }

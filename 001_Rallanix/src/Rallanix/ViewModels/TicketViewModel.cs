@@ -146,6 +146,8 @@ namespace Rallanix.ViewModels
             if (Block)
                 return;
             Block = true;
+            try
+            {
             
             FileStream fs = new FileStream(PathName, FileMode.Open, FileAccess.Read);
 
@@ -187,7 +189,11 @@ namespace Rallanix.ViewModels
                 
 
 
-            Block = false;
+            }
+            finally
+            {
+                Block = false;
+            }
 
         }
 
