@@ -8,6 +8,7 @@ namespace Rallanix.Views.DirectPrizes
     {
         public CertificateEmailTemplate()
         {
+            InitializeComponent();
         }
     }
 }
