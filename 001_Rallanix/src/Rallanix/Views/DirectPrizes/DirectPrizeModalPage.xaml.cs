@@ -13,6 +13,7 @@ namespace Rallanix.Views.DirectPrizes
         /// </summary>
         public DirectPrizeModalPage()
         {
+            InitializeComponent();
         }
 
     }
