@@ -10,6 +10,7 @@ namespace Rallanix.Views.DirectPrizes
     {
         public DirectPrizesListPage()
         {
+            InitializeComponent();
         }
     }
 }
