@@ -54,8 +54,8 @@ namespace Rallanix.Views.Login
                 ViewModel.ShowView = true;
             }
             // Unlike the dynamic fields, these text fields have no guard against being added again
-            // on a later run, and CustomerData is not null-checked here.
-            if (ViewModel.CustomerData.OtherColony != null && ViewModel.CustomerData.OtherColony.Show)
+            // on a later run.
+            if (ViewModel.CustomerData?.OtherColony != null && ViewModel.CustomerData.OtherColony.Show)
             {
                 var fieldView = new EntryFormView {
                     Field = ViewModel.CustomerData.OtherColony,
@@ -67,7 +67,7 @@ namespace Rallanix.Views.Login
                 FieldStackLayout.Children.Add(fieldView);
             }
 
-            if (ViewModel.CustomerData.References != null && ViewModel.CustomerData.References.Show)
+            if (ViewModel.CustomerData?.References != null && ViewModel.CustomerData.References.Show)
             {
                 var fieldView = new EntryFormView {
                     Field = ViewModel.CustomerData.References,
