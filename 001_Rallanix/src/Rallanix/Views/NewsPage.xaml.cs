@@ -18,7 +18,7 @@ namespace Rallanix.Views
             BindingContext = ViewModel;
             // Replaces the default title set in the XAML with the server menu's "news" section
             // name.
-            TitleLabel.Text = Model.Session.DynamicMenu.Current.MenuJSON?.response.Find(it => it.MenuSectionApp == "news").MenuSection;
+            TitleLabel.Text = Model.Session.DynamicMenu.Current.MenuJSON?.response.Find(it => it.MenuSectionApp == "news")?.MenuSection ?? TitleLabel.Text;
         }
 
         /// <summary>
