@@ -15,9 +15,9 @@ namespace Rallanix.Views
             ViewModel.Navigation = this.Navigation;
             this.BindingContext = ViewModel;
             // The XAML sets a resource title first; this overrides it from the menu entry
-            // "notifications". When MenuJSON is null the title becomes null, and when no entry
-            // matches Find returns null and this line throws.
-            TitleLabel.Text = Model.Session.DynamicMenu.Current.MenuJSON?.response.Find(it => it.MenuSectionApp == "notifications").MenuSection;
+            // "notifications". When MenuJSON is null or no entry matches, the resource title is
+            // kept.
+            TitleLabel.Text = Model.Session.DynamicMenu.Current.MenuJSON?.response.Find(it => it.MenuSectionApp == "notifications")?.MenuSection ?? TitleLabel.Text;
         }
 
         protected async override void OnAppearing()
