@@ -9,11 +9,14 @@ namespace Rallanix.Views
     {
         public PrivacyPage()
         {
-			// Find returns null when no "privacy" entry exists, so later lines would throw.
-			var menu = DynamicMenu.Current.MenuJSON.response.Find(it => it.MenuSectionApp == "privacy");
+			// Find returns null when no "privacy" entry exists, so title and id are set only when found.
+			var menu = DynamicMenu.Current?.MenuJSON?.response?.Find(it => it.MenuSectionApp == "privacy");
 			ViewModel.Icon = "aviso_privacidad.png";
+			if (menu != null)
+			{
             ViewModel.Title = menu.MenuSection;
             ViewModel.StaticId = menu.MenuId;
+			}
 		}
     }
 }

@@ -7,12 +7,14 @@ namespace Rallanix.Views
     {
         public TermsPage()
         {
-            // The downloaded menu must already be loaded and contain a "terms" entry before this
-            // page is built.
-            var menuItem = DynamicMenu.Current.MenuJSON.response.Find(it => it.MenuSectionApp == "terms");
+            // Find returns null when no "terms" entry exists, so title and id are set only when found.
+            var menuItem = DynamicMenu.Current.MenuJSON?.response?.Find(it => it.MenuSectionApp == "terms");
             ViewModel.Icon    = "terminos_condiciones.png";
-            ViewModel.Title   = menuItem.MenuSection;
-            ViewModel.StaticId      = menuItem.MenuId;
+            if (menuItem != null)
+            {
+                ViewModel.Title   = menuItem.MenuSection;
+                ViewModel.StaticId      = menuItem.MenuId;
+            }
         }
     }
 }
