@@ -49,9 +49,11 @@ namespace Rallanix.Views.Template.Entry
 		{
 			var control = (CustomDateFormView)bindable;
 
-			// Field must not be null, since GetType is called on the new value. Label, Required
+			// A null Field is ignored, since GetType is called on the new value. Label, Required
 			// and Validate are resolved at run time on whatever type is passed, so any object
 			// exposing those members works here.
+			if (newValue == null)
+				return;
 			dynamic info = Convert.ChangeType(newValue, newValue.GetType());
 			control.title.Text = info.Label;
 
@@ -164,10 +166,10 @@ namespace Rallanix.Views.Template.Entry
 			var control = (CustomDateFormView)bindable;
 
 			control.requiredMessage.IsVisible = (bool)newValue;
-			// The message text is copied from Field only when ShowMessage changes. Field must
-			// therefore be set first, or this throws. A later change to Field.Message is not shown
+			// The message text is copied from Field only when ShowMessage changes. If Field is
+			// not yet set, the text is cleared. A later change to Field.Message is not shown
 			// until ShowMessage changes again.
-			control.alertLabel.Text = control.Field.Message;
+			control.alertLabel.Text = control.Field?.Message;
 		}
 
 		public static BindableProperty AlertMessageColorProperty = BindableProperty.Create("AlertMessageColor", typeof(Color), typeof(DateFormView), null, BindingMode.OneWay, null, AlertMessageColorPropertyChanged);
