@@ -78,6 +78,8 @@ namespace Rallanix.Views.Template.Entry
         private static void FieldPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
             DateFormView control = (DateFormView)bindable;
+            if (newValue == null)
+                return;
             // The model is handled as dynamic, so Label, Required and Validate are looked up at
             // run time on the actual type of the bound object.
             dynamic fieldModel = Convert.ChangeType(newValue, newValue.GetType());
@@ -276,10 +278,10 @@ namespace Rallanix.Views.Template.Entry
             // Only the message row is shown or hidden here. The asterisk is driven by the model's
             // Required value.
             control.requiredMessage.IsVisible = (bool)newValue;
-            // The warning text is read from Field only when ShowMessage changes. Field must be
-            // bound before ShowMessage is set, and a later change to the model's Message is not
+            // The warning text is read from Field only when ShowMessage changes. If Field is not
+            // bound yet the text is cleared, and a later change to the model's Message is not
             // shown until ShowMessage changes again.
-            control.alertLabel.Text = control.Field.Message;
+            control.alertLabel.Text = control.Field?.Message;
         }
         #endregion
         //===================================================================
