@@ -91,7 +91,9 @@ namespace Rallanix.Views.Template.Entry
         private static void FieldPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var editor = (EditorFormView)bindable;
-            // Field must not be null: the casts and GetType below throw if it is cleared.
+            // Setting Field to null leaves the view as it was.
+            if (newValue == null)
+                return;
             editor.title.Text = ((Model.Entry.BaseEntry)newValue).Label;
             editor.required.IsVisible = ((Model.Entry.BaseEntry)newValue).Required;
             // Validate is bound dynamically, so the call resolves against the runtime type of the
@@ -127,7 +129,7 @@ namespace Rallanix.Views.Template.Entry
             rental.requiredMessage.IsVisible = (bool)newValue;
             // The alert text is copied only when ShowMessage changes; if Field.Message changes
             // later while ShowMessage stays the same, the label keeps the old text.
-            rental.alertLabel.Text = rental.Field.Message;
+            rental.alertLabel.Text = rental.Field?.Message;
         }
 
         public static BindableProperty TextProperty = BindableProperty.Create(propertyName: "Text", returnType: typeof(string),

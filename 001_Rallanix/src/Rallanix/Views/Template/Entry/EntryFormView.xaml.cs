@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Collections.Generic;
+using System.Linq;
 using Xamarin.Forms;
 
 namespace Rallanix.Views.Template.Entry
@@ -151,9 +152,9 @@ namespace Rallanix.Views.Template.Entry
         public static BindableProperty PlaceholderProperty = BindableProperty.Create("Placeholder", typeof(string), typeof(EntryFormView), "", BindingMode.OneWay, propertyChanged: PlaceholderPropertyChanged);
         static void PlaceholderPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            // A null Placeholder throws here, since ToString is called without a check.
+            // A null Placeholder is passed to the entry as null.
             var entryForm = (EntryFormView)bindable;
-            (entryForm.entry).Placeholder = newValue.ToString();
+            (entryForm.entry).Placeholder = newValue?.ToString();
         }
 
         public string Mask
@@ -185,7 +186,11 @@ namespace Rallanix.Views.Template.Entry
             var entryForm = (EntryFormView)bindable;
             // Every later step reads through this dynamic value, so a Field type that lacks Label,
             // Required, Placeholder, Description, Mask or Validate fails at runtime, not at
-            // compile time. A null Field throws here on GetType().
+            // compile time. Setting Field to null leaves the view as it was.
+            if (newValue == null)
+            {
+                return;
+            }
             dynamic baseEntry = Convert.ChangeType(newValue, newValue.GetType());
 
             entryForm.title.Text = baseEntry.Label;
@@ -225,9 +230,13 @@ namespace Rallanix.Views.Template.Entry
                 (entryForm.passwordOepn).IsVisible = true;
             }
 
-            // The mask is added without clearing first, so it stacks on top of any MaskedBehavior
-            // the Mask property added. Setting Mask later clears every behavior, including this
-            // one.
+            // Any earlier mask behavior is removed before the new field's mask is added, so
+            // reassigning Field leaves only the current mask on the entry. Setting Mask later
+            // clears every behavior, including this one.
+            foreach (var mask in (entryForm.entry).Behaviors.OfType<Behaviors.MaskedBehavior>().ToList())
+            {
+                (entryForm.entry).Behaviors.Remove(mask);
+            }
             if (baseEntry.Mask != null)
             {
                 IList<Behavior> list = (entryForm.entry).Behaviors;
@@ -250,9 +259,8 @@ namespace Rallanix.Views.Template.Entry
         {
             var entryForm = (EntryFormView)bindable;
             entryForm.requiredMessage.IsVisible = (bool)newValue;
-            // Field must be set before ShowMessage changes, because Field.Message is read here
-            // without a null check.
-            entryForm.alertLabel.Text = entryForm.Field.Message;
+            // While Field is not yet set, the text is cleared.
+            entryForm.alertLabel.Text = entryForm.Field?.Message;
         }
 
         public string Text

@@ -73,7 +73,7 @@ namespace Rallanix.Views.Template.Entry
         private static void PlaceholderPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var s = (EntryLineView)bindable;
-            s.entry.Placeholder = newValue.ToString();
+            s.entry.Placeholder = newValue?.ToString();
         }
 
         public BaseEntry Field
@@ -88,7 +88,11 @@ namespace Rallanix.Views.Template.Entry
 
             // The field's concrete type is only known at run time, so it is read through dynamic;
             // every assigned entry type must expose Label, Required, Placeholder, Mask and
-            // Validate, or the binder throws here. Setting Field to null throws at GetType.
+            // Validate, or the binder throws here. Setting Field to null leaves the view as it was.
+            if (newValue == null)
+            {
+                return;
+            }
             dynamic baseEntry = Convert.ChangeType(newValue, newValue.GetType());
 
             s.title.Text = baseEntry.Label;
@@ -116,8 +120,15 @@ namespace Rallanix.Views.Template.Entry
                 s.entry.Keyboard = Keyboard.Telephone;
             }
 
-            // A new mask behavior is added on every Field assignment and none is removed, so
-            // reassigning Field stacks masks on the same entry.
+            // Any earlier mask behavior is removed before the new field's mask is added, so
+            // reassigning Field leaves only the current mask on the entry.
+            for (int i = s.entry.Behaviors.Count - 1; i >= 0; i--)
+            {
+                if (s.entry.Behaviors[i] is MaskedBehavior)
+                {
+                    s.entry.Behaviors.RemoveAt(i);
+                }
+            }
             if (baseEntry.Mask != null)
             {
                 s.entry.Behaviors.Add(new MaskedBehavior
@@ -147,7 +158,7 @@ namespace Rallanix.Views.Template.Entry
             s.requiredMessage.IsVisible = (bool)newValue;
             // The alert text is copied from the field at the moment the flag changes, so a later
             // change to Message does not reach the label until ShowMessage changes again.
-            s.alertLabel.Text = s.Field.Message;
+            s.alertLabel.Text = s.Field?.Message;
         }
 
         public string Text
