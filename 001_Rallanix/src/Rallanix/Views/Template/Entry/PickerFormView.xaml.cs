@@ -161,10 +161,12 @@ namespace Rallanix.Views.Template.Entry
 
         static void FieldPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            // newValue is cast and dereferenced without a check, so setting Field to null throws a
-            // NullReferenceException here.
+            // newValue may be null, for example when the binding context is cleared, and then
+            // nothing is applied.
             var arg = (PickerEntry)newValue;
             var mySelf = (PickerFormView)bindable;
+            if (arg == null)
+                return;
             mySelf.title.Text = arg.Label;
             mySelf.required.IsVisible = arg.Required;
             // Each assignment of Field adds another handler to picker.ElementChanged, and earlier
