@@ -89,6 +89,8 @@ public class SellerTests(AppFixture app)
         await app.WaitForPage<SaleProductPage>();
         await app.Main(() => productPage.SendAppearing()); // the headless Shell does not re-send Appearing after a modal closes
         await app.WaitFor(() => product.Product.Code == "P002", "the chosen product");
+        await app.Main(() => { productPage.SendDisappearing(); productPage.SendAppearing(); }); // appearing again keeps the chosen product
+        Assert.Equal("P002", await app.Main(() => product.Product.Code));
         await app.Main(() => { product.Amount.Value = "250"; product.AddProductCommand.Execute(null); });
         await app.WaitForPage<SaleRegistrationInfoPage>();
         await app.WaitFor(() => info.Products.Count == 1 && info.Total == 250, "the product in the sale");

@@ -28,8 +28,7 @@ namespace Rallanix.Views
             {
                 ViewModel.Product.Name = SaleProductViewModel.PRODUCT.DESC;
                 ViewModel.Product.Code = SaleProductViewModel.PRODUCT.CODE;
-                SaleProductViewModel.PRODUCT.DESC = null;
-                SaleProductViewModel.PRODUCT.CODE = null;
+                SaleProductViewModel.PRODUCT = null;
             }
             ViewModel.HideLoading();
         }
