@@ -130,7 +130,7 @@ public partial class Soap
                 var (rows, pag) = Page(st.Data.Shops, op, true);
                 return Ok(rows.Select(s => E("shops", F("id", s.Id), F("foreignId", s.Id), F("name", s.Name), F("description", s.Description), F("companyName", s.Name),
                     F("country", cfg.CountryCode), F("geoLevel1", s.Geo1), F("geoLevel2", s.Geo2), F("geoLevel3", 0), F("geoLevel4", 0), F("geoLevel5", 0),
-                    F("address", s.Address), F("geoLat", 0), F("geoLong", 0), F("localCurrency", 1), F("addressNumber", ""), F("zip", ""), F("taxNumber", ""),
+                    F("address", s.Address), F("geoLat", 0), F("geoLong", 0), F("contactName", ""), F("localCurrency", 1), F("addressNumber", ""), F("zip", ""), F("taxNumber", ""),
                     F("telephone", ""), F("contactTelephone", ""), F("shopType", "1"), F("shopCategory1", 0), F("shopCategory2", 0))), pag);
             }
         }

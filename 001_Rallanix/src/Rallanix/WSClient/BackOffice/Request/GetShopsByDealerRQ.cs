@@ -130,7 +130,7 @@ namespace Rallanix.WSClient.BackOffice.Request
                                 Address = x1.Element(ns2 + "address").Value,
                                 GeoLat = Utilities.ConvertDouble(x1.Element(ns2 + "geoLat").Value),
                                 GeoLong = Utilities.ConvertDouble(x1.Element(ns2 + "geoLong").Value),
-                                ContactName = x1.Element(ns2 + "address").Value,
+                                ContactName = x1.Element(ns2 + "contactName").Value,
                                 LocalCurrency = int.Parse(x1.Element(ns2 + "localCurrency").Value),
                                 AddressNumber = x1.Element(ns2 + "addressNumber").Value,
                                 Zip = x1.Element(ns2 + "zip").Value,
