@@ -49,8 +49,8 @@ namespace Rallanix.WSClient.BackOffice.Request
                                  {(CategoryId.HasValue ? $"<fid:categoryId>{CategoryId.Value}</fid:categoryId>" : "")}
                                  {(NetId.HasValue ? $"<fid:netId>{NetId.Value}</fid:netId>" : "")}
                                  {(ShopGroupId.HasValue ? $"<fid:shopGroupId>{ShopGroupId.Value}</fid:shopGroupId>" : "")}
-                                 {(Enabled.HasValue ? $"<fid:enabled>{Enabled.Value}</fid:enabled>" : "")}
-                                 {(Visible.HasValue ? $"<fid:visible>{Visible.Value}</fid:visible>" : "")}
+                                 {(Enabled.HasValue ? $"<fid:enabled>{XmlConvert.ToString(Enabled.Value)}</fid:enabled>" : "")}
+                                 {(Visible.HasValue ? $"<fid:visible>{XmlConvert.ToString(Visible.Value)}</fid:visible>" : "")}
                                  {(Pagination != null ? Pagination.toXMLString() : "")}
                               </fid:GetShopsRequest>
                            </soapenv:Body>
