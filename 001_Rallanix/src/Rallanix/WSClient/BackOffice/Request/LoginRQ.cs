@@ -86,7 +86,7 @@ namespace Rallanix.WSClient.BackOffice.Request
                             {
                                 Id = int.Parse(x1.Element(ns2 + "id").Value),
                                 Username = x1.Element(ns2 + "username").Value,
-                                Name = x1.Elements().First().Name.Namespace.ToString(),
+                                Name = x1.Element(ns2 + "name").Value,
                                 Surname = x1.Element(ns2 + "surname").Value,
                                 Language = short.Parse(x1.Element(ns2 + "language").Value),
                                 Flags = (from x2 in x1.Descendants(ns + "flags")
