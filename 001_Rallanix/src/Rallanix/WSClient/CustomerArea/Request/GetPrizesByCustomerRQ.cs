@@ -36,8 +36,8 @@ namespace Rallanix.WSClient.CustomerArea.Request
       protected override string Body()
       {
          // Values are interpolated without XML escaping, so a PrizeCode holding characters such as
-         // < or & changes the envelope itself. Bools are written by C# formatting as True or
-         // False, not the lowercase true or false used by XML Schema.
+         // < or & changes the envelope itself. Bools are written as the lowercase true or
+         // false used by XML Schema.
          return $@"<soapenv:Envelope xmlns:soapenv='http://schemas.xmlsoap.org/soap/envelope/' xmlns:fid='{Settings.CUSTOMER_AREA_NS}'>
                            <soapenv:Header/>
                            <soapenv:Body>
@@ -46,9 +46,9 @@ namespace Rallanix.WSClient.CustomerArea.Request
                                  {(CatalogId.HasValue ? $"<fid:catalogId>{CatalogId.Value}</fid:catalogId>" : "")}
                                  {(PrizeID.HasValue ? $"<fid:prizeID>{PrizeID.Value}</fid:prizeID>" : "")}
                                  {(CategoryId.HasValue ? $"<fid:categoryId>{CategoryId.Value}</fid:categoryId>" : "")}
-                                 {(PrizeEnabled.HasValue ? $"<fid:prizeEnabled>{PrizeEnabled.Value}</fid:prizeEnabled>" : "")}
+                                 {(PrizeEnabled.HasValue ? $"<fid:prizeEnabled>{XmlConvert.ToString(PrizeEnabled.Value)}</fid:prizeEnabled>" : "")}
                                  {(PrizeCode != null ? "<fid:prizeCode>" + PrizeCode + "</fid:prizeCode>" : "")}
-                                 {(UseBalanceCustomer.HasValue ? $"<fid:useBalanceCustomer>{UseBalanceCustomer.Value}</fid:useBalanceCustomer>" : "")}
+                                 {(UseBalanceCustomer.HasValue ? $"<fid:useBalanceCustomer>{XmlConvert.ToString(UseBalanceCustomer.Value)}</fid:useBalanceCustomer>" : "")}
                                  {(Pagination != null ? Pagination.toXMLString() : "")}
                               </fid:GetPrizesByCustomerRequest>
                            </soapenv:Body>
