@@ -88,7 +88,7 @@ namespace Rallanix.WSClient.CustomerArea.Request
                                  Email != null ? "<fid:email>" + EscapeXml(Email) + "</fid:email>" : "",
                                  IdentityCard != null ? "<fid:identityCard>" + EscapeXml(IdentityCard) + "</fid:identityCard>" : "",
                                  NodeId,
-                                 DischargedCredits != null ? String.Format("<fid:dischargedCredits>{0}</fid:dischargedCredits>", DischargedCredits.Value) : "",
+                                 DischargedCredits != null ? String.Format(CultureInfo.InvariantCulture, "<fid:dischargedCredits>{0}</fid:dischargedCredits>", DischargedCredits.Value) : "",
                                  DischargedPoints != null ? "<fid:dischargedPoints>" + DischargedPoints.Value.ToString() + "</fid:dischargedPoints>" : "",
                                  TotalMoney != null ? "<fid:totalMoney>" + String.Format(new CultureInfo("es-MX"), "{0:#0.000}", TotalMoney) + "</fid:totalMoney>" : "",
                                  TicketID != null ? "<fid:ticketID>" + EscapeXml(TicketID) + "</fid:ticketID>" : "",
