@@ -137,14 +137,14 @@ namespace Rallanix.WSClient.CustomerArea.Request
                                                         </fid:customerDynamicFields>", dynamic.Id, XmlText(dynamic.Value));
             }
 
-            // ia.Active is formatted with the default ToString, so a bool is sent as "True" or
-            // "False", unlike the privacy flags, which go through ToLowerString.
+            // ia.Active goes through ToLowerString, like the privacy flags, so a bool is sent as
+            // "true" or "false".
             foreach (PersonalInfoInterestArea ia in Customer.PersonalInfo.InterestArea)
             {
                 body += string.Format(@"<fid:interestAreas>
                                                             <fid:id>{0}</fid:id>
                                                             <fid:active>{1}</fid:active>
-                                                       </fid:interestAreas>", ia.Id, ia.Active);
+                                                       </fid:interestAreas>", ia.Id, ia.Active.ToLowerString());
             }
 
             // The closing of personalInfo has to follow the two loops because the dynamic fields
