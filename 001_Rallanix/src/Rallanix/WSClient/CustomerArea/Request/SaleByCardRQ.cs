@@ -4,6 +4,7 @@ using Rallanix.WSClient.CustomerArea.Response;
 using Rallanix.WSClient.Model;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Security;
@@ -70,9 +71,9 @@ namespace Rallanix.WSClient.CustomerArea.Request
                 XmlText(Email),
                 XmlText(IdentityCard),
                 NodeId,
-                DischargedCredits != null ? DischargedCredits.Value.ToString() : "",
+                DischargedCredits != null ? DischargedCredits.Value.ToString(CultureInfo.InvariantCulture) : "",
                 DischargedPoints != null ? DischargedPoints.Value.ToString() : "",
-                String.Format("{0:#,0.000}", TotalMoney),
+                String.Format(CultureInfo.InvariantCulture, "{0:0.000}", TotalMoney),
                 TicketID != null ? TicketID.Value.ToString() : "",
                 VoucherID != null ? VoucherID.Value.ToString() : "",
                 OperatorForeignId != null ? OperatorForeignId.Value.ToString() : "",
@@ -85,8 +86,8 @@ namespace Rallanix.WSClient.CustomerArea.Request
             {
                 body += @"<fid:productList>
                                 <fid:code>" + XmlText(product.Code) + @"</fid:code>
-                                <fid:price>" + String.Format("{0:#,0.000}", product.Price) + @"</fid:price>
-                                <fid:amount>" + String.Format("{0:#,0.000}", product.Amount) + @"</fid:amount>
+                                <fid:price>" + String.Format(CultureInfo.InvariantCulture, "{0:0.000}", product.Price) + @"</fid:price>
+                                <fid:amount>" + String.Format(CultureInfo.InvariantCulture, "{0:0.000}", product.Amount) + @"</fid:amount>
                                 <fid:saleTicketId>" + (product.SaleTicketId != null ? String.Format("{0}",product.SaleTicketId.Value) : "") + @"</fid:saleTicketId>
                              </fid:productList>";
             }
