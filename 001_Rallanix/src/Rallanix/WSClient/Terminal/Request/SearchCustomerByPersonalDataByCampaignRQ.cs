@@ -19,7 +19,7 @@ namespace Rallanix.WSClient.Terminal.Request
     public class SearchCustomerByPersonalDataByCampaignRQ : TerminalRQ<SearchCustomerByPersonalDataByCampaignRP>
     {
         /// <summary>
-        /// Written into the cellphone element exactly as set, with no formatting or validation
+        /// Written into the cellphone element XML-escaped, with no other formatting or validation
         /// here.
         /// </summary>
         public string CellPhone { get; set; }
@@ -37,9 +37,9 @@ namespace Rallanix.WSClient.Terminal.Request
         /// </summary>
         protected override string Body()
         {
-            // Values are inserted into the envelope as they are. The commented-out filters are XML
-            // comments inside the payload, so the service sees only sessionID, cellphone and any
-            // pagination.
+            // SessionID is inserted into the envelope as it is; CellPhone is XML-escaped. The
+            // commented-out filters are XML comments inside the payload, so the service sees only
+            // sessionID, cellphone and any pagination.
             return $@"<soapenv:Envelope xmlns:soapenv='http://schemas.xmlsoap.org/soap/envelope/' xmlns:fid='{Settings.TERMINAL_AREA_NS}' xmlns:fid1='{Settings.TERMINAL_AREA_NS2}'>
                            <soapenv:Header/>
                            <soapenv:Body>
@@ -52,7 +52,7 @@ namespace Rallanix.WSClient.Terminal.Request
                                  <fid:birthdateMonth>?</fid:birthdateMonth>
                                  <fid:birthdateYear>?</fid:birthdateYear>
                                  <fid:email>?</fid:email>-->
-                                 <fid:cellphone>{CellPhone}</fid:cellphone>
+                                 <fid:cellphone>{System.Security.SecurityElement.Escape(CellPhone)}</fid:cellphone>
                                  <!--<fid:facebookId>?</fid:facebookId>
                                  <fid:campaignID>?</fid:campaignID>-->
                                  {(Pagination != null ? Pagination.toXMLString2() : "")}
