@@ -37,7 +37,7 @@ namespace Rallanix.WSClient.Terminal.Request
                              <fid:serialNumber>" + SecurityElement.Escape(SerialNumber) + @"</fid:serialNumber>
                              <fid:username>" + SecurityElement.Escape(Username) + @"</fid:username>
                              <fid:password>" + SecurityElement.Escape(Password) + @"</fid:password>
-                             " + (ForeignID != null ? "<fid:foreignID></fid:foreignID>" : "") + @"
+                             " + (ForeignID != null ? "<fid:foreignID>" + SecurityElement.Escape(ForeignID) + "</fid:foreignID>" : "") + @"
                           </fid:SynchroAndLoginRequest>
                        </soapenv:Body>
                     </soapenv:Envelope>";
