@@ -136,9 +136,8 @@ namespace bravovan.CustomerArea.Request
 
                         q.Balance_points = Utilities.ConvertDouble(x1.Element(ns + "balance_points")?.Value);
                         q.Balance_credits = Utilities.ConvertDouble(x1.Element(ns + "balance_credits")?.Value);
-                        // Balance_status_points is filled from balance_gift_credits; the property
-                        // and element names differ.
-                        q.Balance_status_points = Utilities.ConvertDouble(x1.Element(ns + "balance_gift_credits")?.Value);
+                        // Balance_status_points is filled from balance_status_points.
+                        q.Balance_status_points = Utilities.ConvertDouble(x1.Element(ns + "balance_status_points")?.Value);
 
                         q.PointsToExpire = Utilities.ConvertDouble(x1.Element(ns + "pointsToExpire")?.Value);
                         q.ExpiredPoints = Utilities.ConvertDouble(x1.Element(ns + "expiredPoints")?.Value);
