@@ -85,7 +85,7 @@ namespace bravovan.CustomerArea.Request
                         RecordsTotal = Int32.Parse(x1.Element(ns + "recordsTotal").Value),
                         ActualPage = Int32.Parse(x1.Element(ns + "actualPage").Value),
                         TotalPages = Int32.Parse(x1.Element(ns + "totalPages").Value),
-                    }).First()
+                    }).FirstOrDefault()
                 }).First();
         }
     }
