@@ -178,7 +178,7 @@ namespace bravovan.CustomerArea.Request
 						   GeoLevel5 = Rallanix.Common.Utilities.SaveInt64((x1.Element(ns + "geoLevel5")?.Value)),
 						   Balance_points = Rallanix.Common.Utilities.ConvertDouble((x1.Element(ns + "balance_points")?.Value)),
 						   Balance_credits = Rallanix.Common.Utilities.ConvertDouble((x1.Element(ns + "balance_credits")?.Value)),
-						   Balance_status_points = Rallanix.Common.Utilities.ConvertDouble((x1.Element(ns + "balance_gift_credits")?.Value)),
+						   Balance_status_points = Rallanix.Common.Utilities.ConvertDouble((x1.Element(ns + "balance_status_points")?.Value)),
 						   PointsToExpire = Rallanix.Common.Utilities.ConvertDouble((x1.Element(ns + "pointsToExpire")?.Value)),
 						   ExpiredPoints = Rallanix.Common.Utilities.ConvertDouble((x1.Element(ns + "expiredPoints")?.Value)),
 						   Customer_area_status = Int16.Parse((x1.Element(ns + "customer_area_status")?.Value)),
