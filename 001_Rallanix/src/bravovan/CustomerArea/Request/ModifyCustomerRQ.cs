@@ -188,7 +188,7 @@ namespace bravovan.CustomerArea.Request
                                                  GeoLevel5 = Utilities.SaveInt64(x1.Element(ns + "geoLevel5")?.Value),
                                                  Balance_points = Utilities.ConvertDouble(x1.Element(ns + "balance_points")?.Value),
                                                  Balance_credits = Utilities.ConvertDouble(x1.Element(ns + "balance_credits")?.Value),
-                                                 Balance_status_points = Utilities.ConvertDouble(x1.Element(ns + "balance_gift_credits")?.Value),
+                                                 Balance_status_points = Utilities.ConvertDouble(x1.Element(ns + "balance_status_points")?.Value),
                                                  PointsToExpire = Utilities.ConvertDouble(x1.Element(ns + "pointsToExpire")?.Value),
                                                  ExpiredPoints = Utilities.ConvertDouble(x1.Element(ns + "expiredPoints")?.Value),
                                                  TotalManualDischargedPoints = Utilities.ConvertDouble(x1.Element(ns + "totalManualDischargedPoints")?.Value),
