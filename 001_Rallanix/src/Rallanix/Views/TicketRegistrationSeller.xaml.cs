@@ -10,7 +10,7 @@ namespace Rallanix.Views
     {
         public TicketSellerViewModel ViewModel { get; set; }
 
-        // The named elements of the page that InitializeComponent (TicketRegistrationSeller.2)
+        // The named elements of the page that InitializeComponent (TicketRegistrationSeller.Layout)
         // builds in code.
         private BaseLayout baseLayout;
         private Image PageIcon;
