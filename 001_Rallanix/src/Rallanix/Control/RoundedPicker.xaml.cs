@@ -77,13 +77,13 @@ namespace Rallanix.Control
 
         static void BorderColorPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var pickerTest = (RoundedPicker)bindable;
-            pickerTest.frame.BorderColor = (Color)newValue;
+            var picker = (RoundedPicker)bindable;
+            picker.frame.BorderColor = (Color)newValue;
             // The border colour also tints the arrow and sets the text and title colours.
             // Whichever of BorderColor and TextColor is applied last decides the text colour.
-            pickerTest.selectRow.TintColor = (Color)newValue;
-            pickerTest.Picker.TextColor = (Color)newValue;
-            pickerTest.Picker.TitleColor = (Color)newValue;
+            picker.selectRow.TintColor = (Color)newValue;
+            picker.Picker.TextColor = (Color)newValue;
+            picker.Picker.TitleColor = (Color)newValue;
         }
 
         public Color BackgroundColor
@@ -94,10 +94,10 @@ namespace Rallanix.Control
 
         static void BackgroundPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var pickerTest = (RoundedPicker)bindable;
+            var picker = (RoundedPicker)bindable;
             // The frame fills the background, while the inner picker stays transparent so the
             // rounded corners show.
-            pickerTest.frame.BackgroundColor = (Color)newValue;
+            picker.frame.BackgroundColor = (Color)newValue;
         }
 
         public Color TextColor
@@ -108,9 +108,9 @@ namespace Rallanix.Control
 
         static void TextColorPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var pickerTest = (RoundedPicker)bindable;
+            var picker = (RoundedPicker)bindable;
             // This sets only the text colour. The title and arrow follow BorderColor.
-            pickerTest.Picker.TextColor = (Color)newValue;
+            picker.Picker.TextColor = (Color)newValue;
         }
 
         public IList Items
@@ -173,11 +173,11 @@ namespace Rallanix.Control
 
         static void SelectedItemPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var pickerTest = (RoundedPicker)bindable;
+            var picker = (RoundedPicker)bindable;
             // IndexOf gives -1 for a value not in the list, or for null, so the picker's selection
             // is cleared. While Items is not yet set, the index is also -1.
-            var selectedIndex = pickerTest.Picker.ItemsSource?.IndexOf((IPickerObjectSelected)newValue) ?? -1;
-            pickerTest.Picker.SelectedIndex = selectedIndex;
+            var selectedIndex = picker.Picker.ItemsSource?.IndexOf((IPickerObjectSelected)newValue) ?? -1;
+            picker.Picker.SelectedIndex = selectedIndex;
         }
 
         public string RequiredMessage { get; set; }

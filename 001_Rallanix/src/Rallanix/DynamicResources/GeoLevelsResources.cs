@@ -90,10 +90,10 @@ namespace Rallanix.DynamicResources
             if (!Barrel.Current.IsExpired(CacheKeyGeoLevel1) && Barrel.Current.Get<List<GeoLevel>>(CacheKeyGeoLevel1).Count > 0)
                 return Barrel.Current.Get<List<GeoLevel>>(CacheKeyGeoLevel1);
 
-            var news = await Instance.SearchGeoLevels(Configuration.Configuration.Instance.CountryCode, GeoLevelID.ESTADO);
-            Barrel.Current.Add(CacheKeyGeoLevel1, news, TimeSpan.FromDays(30));
+            var levels = await Instance.SearchGeoLevels(Configuration.Configuration.Instance.CountryCode, GeoLevelID.ESTADO);
+            Barrel.Current.Add(CacheKeyGeoLevel1, levels, TimeSpan.FromDays(30));
 
-            return news;
+            return levels;
         }
 
         public async Task<List<GeoLevel>> GeoLevels2(long fatherId, GeoLevelID levelID)
@@ -103,11 +103,11 @@ namespace Rallanix.DynamicResources
             if (!Barrel.Current.IsExpired($"{CacheKeyGeoLevel2}-{levelID}{fatherId}") && Barrel.Current.Get<List<GeoLevel>>($"{CacheKeyGeoLevel2}-{levelID}{fatherId}").Count > 0)
                 return Barrel.Current.Get<List<GeoLevel>>($"{CacheKeyGeoLevel2}-{levelID}{fatherId}");
 
-            var news = await Instance.SearchGeoLevels(fatherId, levelID);
+            var levels = await Instance.SearchGeoLevels(fatherId, levelID);
             // Lower levels are kept for 7 days, against 30 for the top level.
-            Barrel.Current.Add($"{CacheKeyGeoLevel2}-{levelID}{fatherId}", news, TimeSpan.FromDays(7));
+            Barrel.Current.Add($"{CacheKeyGeoLevel2}-{levelID}{fatherId}", levels, TimeSpan.FromDays(7));
 
-            return news;
+            return levels;
         }
     }
 }

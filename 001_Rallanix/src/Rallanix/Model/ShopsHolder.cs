@@ -31,10 +31,10 @@ namespace Rallanix.Model
         {
             HttpHelper<ShopJSON> service = new HttpHelper<ShopJSON>();
 
-            ShopJSON productJSON = await service.GetRestServiceDataAsync(Configuration.Configuration.Instance.TicketShopsURL);
+            ShopJSON shopJSON = await service.GetRestServiceDataAsync(Configuration.Configuration.Instance.TicketShopsURL);
 
             // OfType drops null entries; a null shops array makes this throw.
-            List<SHOP> shops = productJSON.shops.OfType<SHOP>().ToList();
+            List<SHOP> shops = shopJSON.shops.OfType<SHOP>().ToList();
             Barrel.Current.Add(JsonCacheKey, shops, TimeSpan.FromHours(1));
 
             return shops;
@@ -52,9 +52,9 @@ namespace Rallanix.Model
             {
                 return Barrel.Current.Get<List<WSClient.Model.Shop>>(CacheKey); 
             }
-            var newsObj = await CallShopService();
-            Barrel.Current.Add(key: CacheKey, data: newsObj, expireIn: TimeSpan.FromDays(7));
-            return newsObj;
+            var shops = await CallShopService();
+            Barrel.Current.Add(key: CacheKey, data: shops, expireIn: TimeSpan.FromDays(7));
+            return shops;
         }
 
         private async Task<List<WSClient.Model.Shop>> CallShopService()

@@ -207,8 +207,8 @@ namespace Rallanix.ViewModels
                     DeliverDateTo = DateTime.Now,
                     PendingReviews = 1
                 };
-                var respose = await objRequest.Send();
-                if (respose.Success && respose.Prizes != null && respose.Prizes.Count > 0)
+                var response = await objRequest.Send();
+                if (response.Success && response.Prizes != null && response.Prizes.Count > 0)
                 {
                     await Shell.Current.GoToAsync("modal_reviews");
                 }

@@ -50,20 +50,20 @@ namespace Rallanix.ViewModels
                 DeliverDateTo = DateTime.Now,
                 PendingReviews = 1
             };
-            var respose = await objRequest.Send();
+            var response = await objRequest.Send();
             Block = false;
             // On a service error the modal stays open with an empty list. When there are no
             // prizes, it closes itself.
-            if (respose.AnswerCode != 0)
+            if (response.AnswerCode != 0)
                 return;
-            if (respose.Prizes == null || respose.Prizes.Count == 0)
+            if (response.Prizes == null || response.Prizes.Count == 0)
             {
                 await Shell.Current.GoToAsync($"..");
                 return;
             }
             List<ProductStatus> prizeList = new List<ProductStatus>();
 
-            foreach (var prize in respose.Prizes)
+            foreach (var prize in response.Prizes)
             {
                 // Only items that take reviews and have no star rating yet, meaning not yet
                 // reviewed.

@@ -159,9 +159,9 @@ namespace Rallanix.ViewModels
                 }
             };
 
-            WSClient.CustomerArea.Response.GetExchangePrizesRP respose = await request.Send();
+            WSClient.CustomerArea.Response.GetExchangePrizesRP response = await request.Send();
 
-            if (respose.AnswerCode != ClientCode.CORRECT)
+            if (response.AnswerCode != ClientCode.CORRECT)
             {
                 return;
             }
@@ -169,7 +169,7 @@ namespace Rallanix.ViewModels
 
             // Each response entry is one exchange code holding several prizes. These are flattened
             // to one row per prize, and every row carries the parent Code.
-            foreach (WSClient.Model.ExchangePrize prize in respose.Prizes)
+            foreach (WSClient.Model.ExchangePrize prize in response.Prizes)
             {
                 foreach (WSClient.Model.ExchangePrize1 item in prize.PrizeList)
                 {
@@ -243,15 +243,15 @@ namespace Rallanix.ViewModels
                 }
             };
 
-            WSClient.CustomerArea.Response.GetNotExchangedPrizesRP respose = await request.Send();
+            WSClient.CustomerArea.Response.GetNotExchangedPrizesRP response = await request.Send();
 
-            if (respose.AnswerCode != ClientCode.CORRECT)
+            if (response.AnswerCode != ClientCode.CORRECT)
             {
                 return;
             }
             List<ProductStatus> prizeList = new List<ProductStatus>();
 
-            foreach (WSClient.Model.ExchangePrize prize in respose.Prizes)
+            foreach (WSClient.Model.ExchangePrize prize in response.Prizes)
             {
                 foreach (WSClient.Model.ExchangePrize1 item in prize.PrizeList)
                 {

@@ -56,11 +56,11 @@ namespace Rallanix.ViewModels
                 return Barrel.Current.Get<List<Promotion>>(CacheKey);
             }
 
-            var news = await CallPromotionService();
+            var promotions = await CallPromotionService();
             // Stored even when the service failed and returned an empty list; the count check
             // above makes the next call try again.
-            Barrel.Current.Add(CacheKey, news, TimeSpan.FromHours(1));
-            return news;
+            Barrel.Current.Add(CacheKey, promotions, TimeSpan.FromHours(1));
+            return promotions;
         }
 
         private async Task<List<Promotion>> CallPromotionService()

@@ -29,9 +29,9 @@ namespace Rallanix.Views.Template.Entry
 
         private static void FieldColorPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var rental = (EditorFormView)bindable;
+            var editorForm = (EditorFormView)bindable;
             // The frame border acts as the field outline.
-            rental.frame.BorderColor = (Color)newValue;
+            editorForm.frame.BorderColor = (Color)newValue;
         }
 
         public static BindableProperty LabelColorProperty = BindableProperty.Create("LabelColor", typeof(Color), typeof(EditorFormView), null, propertyChanged: LabelColorPropertyChanged);
@@ -44,10 +44,10 @@ namespace Rallanix.Views.Template.Entry
 
         private static void LabelColorPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var rental = (EditorFormView)bindable;
+            var editorForm = (EditorFormView)bindable;
             // The required marker and the title always share one colour.
-            rental.required.TextColor = (Color)newValue;
-            rental.title.TextColor = (Color)newValue;
+            editorForm.required.TextColor = (Color)newValue;
+            editorForm.title.TextColor = (Color)newValue;
         }
 
         public static BindableProperty FieldBackGroudColorProperty = BindableProperty.Create("FieldBackGroudColor", typeof(Color), typeof(EditorFormView), null, propertyChanged: FieldBackGroudColorPropertyChanged);
@@ -60,8 +60,8 @@ namespace Rallanix.Views.Template.Entry
 
         private static void FieldBackGroudColorPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var rental = (EditorFormView)bindable;
-            rental.editor.BackgroundColor = (Color)newValue;
+            var editorForm = (EditorFormView)bindable;
+            editorForm.editor.BackgroundColor = (Color)newValue;
         }
 
         public static BindableProperty AlertMessageColorProperty = BindableProperty.Create("AlertMessageColor", typeof(Color), typeof(EditorFormView), null, propertyChanged: AlertMessageColorPropertyChanged);
@@ -74,10 +74,10 @@ namespace Rallanix.Views.Template.Entry
 
         private static void AlertMessageColorPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var rental = (EditorFormView)bindable;
-            rental.alertLabel.TextColor = (Color)newValue;
+            var editorForm = (EditorFormView)bindable;
+            editorForm.alertLabel.TextColor = (Color)newValue;
             // The exclamation icon is tinted with the same colour as the alert text.
-            rental.selectRow.TintColor = (Color)newValue;
+            editorForm.selectRow.TintColor = (Color)newValue;
         }
 
         public static BindableProperty FieldProperty = BindableProperty.Create("Field", typeof(Model.Entry.BaseEntry), typeof(EditorFormView), null, propertyChanged: FieldPropertyChanged);
@@ -125,11 +125,11 @@ namespace Rallanix.Views.Template.Entry
 
         static void ShowMessagePropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var rental = (EditorFormView)bindable;
-            rental.requiredMessage.IsVisible = (bool)newValue;
+            var editorForm = (EditorFormView)bindable;
+            editorForm.requiredMessage.IsVisible = (bool)newValue;
             // The alert text is copied only when ShowMessage changes; if Field.Message changes
             // later while ShowMessage stays the same, the label keeps the old text.
-            rental.alertLabel.Text = rental.Field?.Message;
+            editorForm.alertLabel.Text = editorForm.Field?.Message;
         }
 
         public static BindableProperty TextProperty = BindableProperty.Create(propertyName: "Text", returnType: typeof(string),
