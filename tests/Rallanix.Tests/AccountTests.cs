@@ -7,7 +7,7 @@ using Xamarin.Forms;
 
 namespace Rallanix.Tests;
 
-/// <summary>Jobs 12-15: my account and points, movements, the seller's account and ticket movements.</summary>
+/// <summary>My account and points, movements, the seller's account and ticket movements.</summary>
 [Collection(AppCollection.Name)]
 public class AccountTests(AppFixture app)
 {

@@ -12,7 +12,7 @@ using PrizeDeliveryPage = Rallanix.Views.PrizeDeliveryInfo.Nicaragua.PrizeDelive
 
 namespace Rallanix.Tests;
 
-/// <summary>Jobs 16-23: prize search, catalog and categories, filter, detail, cart, redemption, prize status, review.</summary>
+/// <summary>Prize search, catalog and categories, filter, detail, cart, redemption, prize status, review.</summary>
 [Collection(AppCollection.Name)]
 public class CatalogTests(AppFixture app)
 {
@@ -128,7 +128,7 @@ public class CatalogTests(AppFixture app)
         return vm;
     }
 
-    [Fact] // job 16
+    [Fact]
     public async Task HeaderSearchFindsAPrizeAndAddsItToTheCart()
     {
         await LoginNew(4600);
@@ -147,7 +147,7 @@ public class CatalogTests(AppFixture app)
         Assert.Equal([("Licuadora", 1)], await app.Main(() => Cart.Current.Items.Select(i => (i.Prize.Name, i.Quantity)).ToArray()));
     }
 
-    [Fact] // job 17
+    [Fact]
     public async Task CategoriesOfTheCatalogOpenTheirPrizes()
     {
         await LoginNew(4600);
@@ -163,7 +163,7 @@ public class CatalogTests(AppFixture app)
         await app.WaitFor(() => Names(CatalogViewModel.Current.Prizes).SequenceEqual(["Taladro percutor", "Juego de llaves"]), "the tools (no out-of-stock level)");
     }
 
-    [Fact] // job 18
+    [Fact]
     public async Task LateralFilterAndTextNarrowThePrizes()
     {
         await LoginNew(4600);
@@ -190,7 +190,7 @@ public class CatalogTests(AppFixture app)
         Assert.Equal("Juego de llaves", await app.Main(() => ((CatalogDetailsViewModel)detail.BindingContext).Prize.Name));
     }
 
-    [Fact] // job 19
+    [Fact]
     public async Task PrizeDetailShowsThePrizeAndAddsItToTheCart()
     {
         await LoginNew(4600);
@@ -204,7 +204,7 @@ public class CatalogTests(AppFixture app)
         Assert.Equal(400, await app.Main(() => Cart.Current.TotalPointsInKart));
     }
 
-    [Fact] // job 20
+    [Fact]
     public async Task CartQuantitiesTotalsAndItSurvivesARestart()
     {
         await LoginNew(4600);
@@ -235,7 +235,7 @@ public class CatalogTests(AppFixture app)
         Assert.Empty(await app.Main(() => Cart.Current.Items.ToList())); // another user's cart
     }
 
-    [Fact] // job 21
+    [Fact]
     public async Task RedeemToAnAddressDeductsThePoints()
     {
         var c = await LoginNew(4600);
@@ -267,7 +267,7 @@ public class CatalogTests(AppFixture app)
         Assert.Empty(await app.Main(() => Cart.Current.Items.ToList()));
     }
 
-    [Fact] // job 21: the shop way, and not enough points
+    [Fact] // the shop way, and not enough points
     public async Task RedeemAtAShopAndTheServersMessageWithoutPoints()
     {
         var c = await LoginNew(1000);
@@ -296,7 +296,7 @@ public class CatalogTests(AppFixture app)
         }
     }
 
-    [Fact] // job 22
+    [Fact]
     public async Task PrizeStatusShowsDeliveredAndInTransit()
     {
         var c = await LoginNew(4600);
@@ -306,7 +306,7 @@ public class CatalogTests(AppFixture app)
         Assert.Equal(("Licuadora", "Bono de recarga"), await app.Main(() => (vm.DeliveredPrizes[0].Name, vm.InTransitPrizes[0].Name)));
     }
 
-    [Fact] // job 23
+    [Fact]
     public async Task ReviewOfADeliveredPrize()
     {
         var c = await LoginNew(4600);

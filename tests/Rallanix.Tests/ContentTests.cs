@@ -7,7 +7,7 @@ using Xamarin.Forms;
 
 namespace Rallanix.Tests;
 
-/// <summary>Jobs 26-30: notifications and push, news, promotions, terms and privacy, contact form.</summary>
+/// <summary>Notifications and push, news, promotions, terms and privacy, contact form.</summary>
 [Collection(AppCollection.Name)]
 public class ContentTests(AppFixture app)
 {

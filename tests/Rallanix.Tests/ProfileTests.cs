@@ -8,7 +8,7 @@ using Xamarin.Forms;
 
 namespace Rallanix.Tests;
 
-/// <summary>Jobs 31-33: edit my profile, change my password, delete my account with the exit survey.</summary>
+/// <summary>Edit my profile, change my password, delete my account with the exit survey.</summary>
 [Collection(AppCollection.Name)]
 public class ProfileTests(AppFixture app)
 {

@@ -8,7 +8,7 @@ using VerifyCodePage = Rallanix.Views.Login.Mexico.VerifyCodePage;
 
 namespace Rallanix.Tests;
 
-/// <summary>Jobs 4-6 and H.2: self sign-up, activation of a pre-loaded account, password recovery, SMS code auto-fill.</summary>
+/// <summary>Self sign-up, activation of a pre-loaded account, password recovery, SMS code auto-fill.</summary>
 [Collection(AppCollection.Name)]
 public class RegistrationTests(AppFixture app)
 {

@@ -11,7 +11,7 @@ using Xamarin.Forms;
 
 namespace Rallanix.Tests;
 
-/// <summary>Jobs 35-38: the seller registers a customer, a sale, a purchase ticket and a ticket with products.</summary>
+/// <summary>The seller registers a customer, a sale, a purchase ticket and a ticket with products.</summary>
 [Collection(AppCollection.Name)]
 public class SellerTests(AppFixture app)
 {

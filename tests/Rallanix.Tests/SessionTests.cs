@@ -8,7 +8,7 @@ using Xamarin.Forms;
 
 namespace Rallanix.Tests;
 
-/// <summary>Jobs 1, 2, 9, 10 and 11: log in, home, side menu, log out, the session kept across starts.</summary>
+/// <summary>Log in, home, side menu, log out, the session kept across starts.</summary>
 [Collection(AppCollection.Name)]
 public class SessionTests(AppFixture app)
 {
