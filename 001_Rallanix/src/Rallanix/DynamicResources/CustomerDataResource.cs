@@ -85,7 +85,7 @@ namespace Rallanix.DynamicResources
             var response = await request.Send();
 
             // Si es token inválido o hay un problema al realizar la petición
-            if (!response.AnswerCode.Equals(0))
+            if (!response.AnswerCode.Equals(ClientCode.CORRECT))
             {
                 return;
             }

@@ -63,7 +63,7 @@ namespace Rallanix.DynamicResources
                 GetGeoLevelsRP response = await request.Send();
 
                 // Si es token inválido o hay un problema al realizar la petición
-                if (!response.AnswerCode.Equals(0))
+                if (!response.AnswerCode.Equals(ClientCode.CORRECT))
                     break;
 
                 // Update de pagination configuration

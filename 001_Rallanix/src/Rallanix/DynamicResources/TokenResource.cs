@@ -92,7 +92,7 @@ namespace Rallanix.DynamicResources
             // Obtener el token y guardarlo en la instancia
             bravovan.CustomerArea.Response.SynchroRP customerAreaToken = await request.Send();
 
-            if (customerAreaToken.AnswerCode == 0)
+            if (customerAreaToken.AnswerCode == ClientCode.CORRECT)
                 return customerAreaToken.Session;
 
             return null;
@@ -111,7 +111,7 @@ namespace Rallanix.DynamicResources
             // Obtener el token y guardarlo en la instancia
             SynchroAndLoginRP terminalRP = await request.Send();
 
-            if (terminalRP.AnswerCode == 0)
+            if (terminalRP.AnswerCode == ClientCode.CORRECT)
                 return terminalRP.SessionID;
 
             return null;
@@ -132,7 +132,7 @@ namespace Rallanix.DynamicResources
             // Obtener los token del synchro
             bravovan.BackOffice.Response.SynchroRP synchroBackOfficeRP = await backOfficeRQ.Send();
 
-            if (synchroBackOfficeRP.AnswerCode == 0)
+            if (synchroBackOfficeRP.AnswerCode == ClientCode.CORRECT)
             {
                 // Construir el request del login
                 var loginBackOfficeRQ = new LoginRQ
@@ -146,7 +146,7 @@ namespace Rallanix.DynamicResources
                 LoginRP loginBackOfficeRP = await loginBackOfficeRQ.Send();
 
                 // Guardar esos tokens
-                if (loginBackOfficeRP.AnswerCode == 0)
+                if (loginBackOfficeRP.AnswerCode == ClientCode.CORRECT)
                     return synchroBackOfficeRP.SessionId;
             }
 

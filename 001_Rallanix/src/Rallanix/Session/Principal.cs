@@ -41,7 +41,7 @@ namespace Rallanix.Session
             if (!Session)
                 return false;
             var response = await Login(Username, Password);
-            if (response.AnswerCode != 0)
+            if (response.AnswerCode != ClientCode.CORRECT)
                 return false;
             CustomerProfile.Instance.SetInfoFromCustomer(response.Customer);
             if (!forceRenew)
@@ -52,7 +52,7 @@ namespace Rallanix.Session
         public static async Task<(bool success, string errorMessage)> InitSessionLogin(string username, string password)
         {
             var response = await Login(username, password);
-            if (response.AnswerCode != 0)
+            if (response.AnswerCode != ClientCode.CORRECT)
                 return (false, response.Message);
             await SetToken(username, password);
             CustomerProfile.Instance.SetInfoFromCustomer(response.Customer);

@@ -219,7 +219,7 @@ namespace Rallanix.ViewModels
         {
             GetShopsBySellerDealerRQ request = new GetShopsBySellerDealerRQ() { Session = await TokenResource.Instance.CustomerArea() };
             GetShopsBySellerDealerRP response = await request.Send();
-            if (response.AnswerCode != 0)
+            if (response.AnswerCode != ClientCode.CORRECT)
             {
                 ShowShopsMessage = true;
                 return false;
@@ -292,7 +292,7 @@ namespace Rallanix.ViewModels
 
             // On failure Block is released so the user can correct data and retry; on success it
             // stays raised until navigation has been requested.
-            if (response.AnswerCode != 0)
+            if (response.AnswerCode != ClientCode.CORRECT)
             {
                 this.Block = false;
                 ShowToastModal(AppResources.CustomerRegistration, response.Message, Rallanix.Views.Template.ToastModal.Type.ERROR);

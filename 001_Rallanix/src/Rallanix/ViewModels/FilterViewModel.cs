@@ -148,7 +148,7 @@ namespace Rallanix.ViewModels
             var req = new GetCatalogsByCustomerRQ();
             req.Session = await TokenResource.Instance.CustomerArea();
             GetCatalogsByCustomerRP responseCatalog = await req.Send();
-            if (responseCatalog.AnswerCode != 0)
+            if (responseCatalog.AnswerCode != ClientCode.CORRECT)
                 return;
             var allValue = new Catalog()
             {

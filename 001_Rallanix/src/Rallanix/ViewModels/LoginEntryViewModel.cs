@@ -99,7 +99,7 @@ namespace Rallanix.ViewModels
             request.IdentityCard = Username.Value;
             SearchCustomerByIdentityCardRP response = await request.Send();
             // Every exit path must reset Block, or the screen stays locked.
-            if (response.AnswerCode != 0)
+            if (response.AnswerCode != ClientCode.CORRECT)
             {
                 Block = false;
                 ShowToastModal("Rallanix", response.Message, ToastModal.Type.WARNING);

@@ -330,7 +330,7 @@ namespace Rallanix.ViewModels
                 Mobile = CustomerData.MobileNumber?.Value != null ? CountryInfo.Instance.CountryCode() + new string(CustomerData.MobileNumber.Value.ToCharArray().Where(char.IsDigit).ToArray()) : null
             };
             GenVerifyCodeByCustomerRP response = await request.Send();
-            if (response.AnswerCode != 0)
+            if (response.AnswerCode != ClientCode.CORRECT)
             {
                 ShowToastModal(AppResources.Register, response.Message, ToastModal.Type.WARNING);
                 return;
@@ -361,7 +361,7 @@ namespace Rallanix.ViewModels
                 Mobile = CustomerData.MobileNumber.Value != null ? CountryInfo.Instance.CountryCode() + new string(CustomerData.MobileNumber.Value.ToCharArray().Where(char.IsDigit).ToArray()) : null
             };
             Rallanix.WSClient.CustomerArea.Response.VerifyEmailRP response = await request.Send();
-            if (response.AnswerCode != 0)
+            if (response.AnswerCode != ClientCode.CORRECT)
             {
                 ShowToastModal(AppResources.Register, response.Message, ToastModal.Type.WARNING);
                 return;

@@ -54,7 +54,7 @@ namespace Rallanix.ViewModels
             Block = false;
             // On a service error the modal stays open with an empty list. When there are no
             // prizes, it closes itself.
-            if (response.AnswerCode != 0)
+            if (response.AnswerCode != ClientCode.CORRECT)
                 return;
             if (response.Prizes == null || response.Prizes.Count == 0)
             {

@@ -59,7 +59,7 @@ namespace Rallanix.ViewModels
             LoginRP verifyPassword = await loginRQ.Send();
             // Any non-zero login answer is treated as a wrong current password, whatever the
             // actual cause.
-            if (verifyPassword.AnswerCode != 0)
+            if (verifyPassword.AnswerCode != ClientCode.CORRECT)
             {
                 ShowToastModal(AppResources.ChangePassword, AppResources.CurrentPasswordInvalid,ToastModal.Type.WARNING);
                 return;
@@ -68,7 +68,7 @@ namespace Rallanix.ViewModels
             request.Session = await TokenResource.Instance.CustomerArea();
             request.Password = NewPassword.Value;
             bravovan.CustomerArea.Response.ChangePasswordRP response = await request.Send();
-            if (response.AnswerCode != 0)
+            if (response.AnswerCode != ClientCode.CORRECT)
             {
                 ShowToastModal(AppResources.ChangePassword, response.Message, ToastModal.Type.WARNING);
                 return;

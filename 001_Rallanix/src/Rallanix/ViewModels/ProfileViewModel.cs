@@ -200,7 +200,7 @@ namespace Rallanix.ViewModels
             GetCustomerRP response = await request.Send();
             // A non-zero answer code leaves the screen without data and Customer stays null, so
             // Save would then fail when it writes to Customer.
-            if (response.AnswerCode != 0)
+            if (response.AnswerCode != ClientCode.CORRECT)
             {
                 return;
             }
@@ -346,7 +346,7 @@ namespace Rallanix.ViewModels
             request.Session = await TokenResource.Instance.CustomerArea();
             request.Customer = Customer;
             ModifyCustomerRP response = await request.Send();
-            if (response.AnswerCode != 0)
+            if (response.AnswerCode != ClientCode.CORRECT)
             {
                 ShowToastModal(AppResources.EditProfile, response.Message, ToastModal.Type.WARNING);
                 Block = false;

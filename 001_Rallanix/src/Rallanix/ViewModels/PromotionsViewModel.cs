@@ -71,7 +71,7 @@ namespace Rallanix.ViewModels
 
             var response = await request.Send();
 
-            if (response.AnswerCode != 0) {
+            if (response.AnswerCode != ClientCode.CORRECT) {
                 return new List<Promotion>();
             }
 

@@ -164,7 +164,7 @@ namespace Rallanix.ViewModels
                 // Cleared before the answer is checked so the screen is unlocked on both error and
                 // success.
                 Block = false;
-                if (writeReviewPrizes.AnswerCode != 0)
+                if (writeReviewPrizes.AnswerCode != ClientCode.CORRECT)
                 {
                     ShowToastModal("Error", writeReviewPrizes.Message, Views.Template.ToastModal.Type.ERROR);
                     return;

@@ -173,7 +173,7 @@ namespace Rallanix.ViewModels
             requestProfile.Session = await TokenResource.Instance.CustomerArea();
 
             var response = await requestProfile.Send();
-            if (response.AnswerCode != 0)
+            if (response.AnswerCode != ClientCode.CORRECT)
                 return (false, null);
 
             // Updates the field in place if the profile already has it, otherwise appends it, so
@@ -214,7 +214,7 @@ namespace Rallanix.ViewModels
             request.Customer = response.Customer;
 
             var response2 = await request.Send();
-            if (response2.AnswerCode != 0)
+            if (response2.AnswerCode != ClientCode.CORRECT)
                 return (false, null);
 
             return (true, response);
@@ -233,7 +233,7 @@ namespace Rallanix.ViewModels
             request.Card = response.Customer.Card;
 
             LockCardRP response2 = await request.Send();
-            if (response2.AnswerCode != 0) return false;
+            if (response2.AnswerCode != ClientCode.CORRECT) return false;
 
             return true;
         }
@@ -279,7 +279,7 @@ namespace Rallanix.ViewModels
             }
 
             var response = await request.Send();
-            if (response.AnswerCode != 0)
+            if (response.AnswerCode != ClientCode.CORRECT)
                 return false;
             return true;
         }
@@ -305,7 +305,7 @@ namespace Rallanix.ViewModels
 
             var response = await request.Send();
             // On a failed request Ready stays false; an error is shown and Block is released.
-            if (response.AnswerCode != 0)
+            if (response.AnswerCode != ClientCode.CORRECT)
             {
                 ShowToastModal("Baja de cuenta", "Ha ocurrido un error al enviar la información.", ToastModal.Type.ERROR);
                 Block = false;

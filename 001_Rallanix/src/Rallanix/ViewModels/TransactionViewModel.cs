@@ -189,7 +189,7 @@ namespace Rallanix.ViewModels
                 { new bravovan.Model.Order() { ColumnName = "MOVEMENT_LOCAL_DATE", Criterial = false } } };
             GetMovementsRP response = await request.Send();
              
-            if (response.AnswerCode != 0)
+            if (response.AnswerCode != ClientCode.CORRECT)
             {
                 ShowToastModal(AppResources.Movements, response.Message, Views.Template.ToastModal.Type.ERROR);
                 return new List<TransactionPoint>();
@@ -275,7 +275,7 @@ namespace Rallanix.ViewModels
 
             List<RedeemPrize> prizes = new List<RedeemPrize>();
             // A failed answer returns an empty page with no toast and leaves the offset unchanged.
-            if (response.AnswerCode == 0)
+            if (response.AnswerCode == ClientCode.CORRECT)
             {
                 initLimitRedeemed += SHIFT;
                 if (response.Pagination.RecordsTotal < initLimitRedeemed) ItemTresholdRedeem = -1;

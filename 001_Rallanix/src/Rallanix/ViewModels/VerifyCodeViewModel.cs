@@ -147,7 +147,7 @@ namespace Rallanix.ViewModels
             var response = await request.Send();
 
             //ERROR ON CODE
-            if (response.AnswerCode != 0)
+            if (response.AnswerCode != ClientCode.CORRECT)
             {
                 this.ShowToastModal(AppResources.Register, response.Message, ToastModal.Type.WARNING);
                 return;
@@ -163,7 +163,7 @@ namespace Rallanix.ViewModels
 
             var modifyRP = await requestCustomer.Send();
 
-            if (modifyRP.AnswerCode != 0)
+            if (modifyRP.AnswerCode != ClientCode.CORRECT)
             {
                 this.ShowToastModal(AppResources.Register, modifyRP.Message, ToastModal.Type.WARNING);
                 return;
@@ -179,7 +179,7 @@ namespace Rallanix.ViewModels
 
             var modifyUsernameAndPassword = await modifyUsernameAndPasswordRequest.Send();
 
-            if (modifyUsernameAndPassword.AnswerCode != 0)
+            if (modifyUsernameAndPassword.AnswerCode != ClientCode.CORRECT)
             {
                 this.ShowToastModal("Registro", modifyUsernameAndPassword.Message, ToastModal.Type.WARNING);
                 return;
@@ -253,7 +253,7 @@ namespace Rallanix.ViewModels
 
             var response = await requestRegistration.Send();
 
-            if (response.AnswerCode != 0)
+            if (response.AnswerCode != ClientCode.CORRECT)
             {
                 this.ShowToastModal(AppResources.Register, response.Message, ToastModal.Type.WARNING);
                 return;

@@ -41,7 +41,7 @@ namespace Rallanix.Model.Notifications
             var response = await request.Send();
 
             // On error the current list and count are kept unchanged.
-            if (response.AnswerCode != 0)
+            if (response.AnswerCode != ClientCode.CORRECT)
             {
                 return;
             }

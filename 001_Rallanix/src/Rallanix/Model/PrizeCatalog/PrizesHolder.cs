@@ -103,7 +103,7 @@ namespace Rallanix.Model.PrizeCatalog
             // Requests up to 300 categories in one page ordered by PRIZE_CATEGORY_ID; any beyond
             // that are not fetched.
             GetPrizesCategoriesRP responseCategory = await categoriesRQ.Send();
-            if (responseCategory.AnswerCode != 0)
+            if (responseCategory.AnswerCode != ClientCode.CORRECT)
             {
                 IsSearching = false;
                 return;
@@ -122,7 +122,7 @@ namespace Rallanix.Model.PrizeCatalog
                 Session = await TokenResource.Instance.CustomerArea()
             };
             GetCatalogsByCustomerRP responseCatalog = await catalogsRQ.Send();
-            if (responseCatalog.AnswerCode != 0)
+            if (responseCatalog.AnswerCode != ClientCode.CORRECT)
             {
                 return;
             }
@@ -159,7 +159,7 @@ namespace Rallanix.Model.PrizeCatalog
                 };
                 GetPrizesByCustomerRP response = await rq.Send();
                 // An error or an empty page ends paging early; pages already appended are kept.
-                if (response.AnswerCode != 0 || response.PrizeList.Count <= 0)
+                if (response.AnswerCode != ClientCode.CORRECT || response.PrizeList.Count <= 0)
                 {
                     IsSearching = false;
                     break;

@@ -74,7 +74,7 @@ namespace Rallanix.ViewModels.Login
                     };
 
                     var responseSPID = await requestSPID.Send();
-                    if (responseSPID.AnswerCode == 0)
+                    if (responseSPID.AnswerCode == ClientCode.CORRECT)
                     {
                         OneSignalID.Instance.SetPlayerID(Username.Value, "1");
                     }

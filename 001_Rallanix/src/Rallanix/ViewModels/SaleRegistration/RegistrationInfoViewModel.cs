@@ -208,7 +208,7 @@ namespace Rallanix.ViewModels.SaleRegistration
 
             var response = await request.Send();
 
-            if (response.AnswerCode != 0)
+            if (response.AnswerCode != ClientCode.CORRECT)
             {
                 this.ShowToastModal(AppResources.SaleRecord, response.Message, Views.Template.ToastModal.Type.ERROR);
                 return;
@@ -324,7 +324,7 @@ namespace Rallanix.ViewModels.SaleRegistration
             // started again during them.
             Block = false;
 
-            if (response.AnswerCode != 0)
+            if (response.AnswerCode != ClientCode.CORRECT)
             {
                 this.ShowToastModal(AppResources.SaleRecord, response.Message, Views.Template.ToastModal.Type.ERROR);
                 return;
@@ -340,7 +340,7 @@ namespace Rallanix.ViewModels.SaleRegistration
 
             // A failed profile refresh is ignored; the success page is still shown with the points
             // from the sale response.
-            if (responseProfile.AnswerCode == 0)
+            if (responseProfile.AnswerCode == ClientCode.CORRECT)
             {
                 Model.Profile.CustomerProfile.Instance.SetInfoFromCustomer(responseProfile.Customer);
             }

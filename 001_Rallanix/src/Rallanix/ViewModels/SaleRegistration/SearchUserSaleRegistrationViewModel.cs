@@ -232,7 +232,7 @@ namespace Rallanix.ViewModels.SaleRegistration
                 IdentityCard = entry.Value
             };
             var response = await request.Send();
-            if (response.AnswerCode != 0)
+            if (response.AnswerCode != ClientCode.CORRECT)
             {
                 ShowToastModal(AppResources.SaleRecord, response.Message, ToastModal.Type.ERROR);
                 return;
@@ -258,7 +258,7 @@ namespace Rallanix.ViewModels.SaleRegistration
             var response = await request.Send();
             // Unlike the other searches, this one also checks the Success flag, not just the
             // answer code.
-            if (!response.Success || response.AnswerCode != 0)
+            if (!response.Success || response.AnswerCode != ClientCode.CORRECT)
             {
                 ShowToastModal(AppResources.SaleRecord, response.Message, ToastModal.Type.ERROR);
                 return;
@@ -285,7 +285,7 @@ namespace Rallanix.ViewModels.SaleRegistration
                 Surname = name.Length >= 2 ? name[1] : null
             };
             var response = await request.Send();
-            if (response.AnswerCode != 0)
+            if (response.AnswerCode != ClientCode.CORRECT)
             {
                 ShowToastModal(AppResources.SaleRecord, response.Message, ToastModal.Type.ERROR);
                 return;
@@ -307,7 +307,7 @@ namespace Rallanix.ViewModels.SaleRegistration
                 Cellphone = entry.Value
             };
             var response = await request.Send();
-            if (response.AnswerCode != 0)
+            if (response.AnswerCode != ClientCode.CORRECT)
             {
                 ShowToastModal(AppResources.SaleRecord, response.Message, ToastModal.Type.ERROR);
                 return;

@@ -65,7 +65,7 @@ namespace Rallanix.ViewModels.Login.RecoverPassword
             };
 
             var response = await request.Send();
-            if (response.AnswerCode != 0)
+            if (response.AnswerCode != ClientCode.CORRECT)
             {
                 Block = false;
                 ShowToastModal(AppResources.RecoverPassword, response.Message, ToastModal.Type.WARNING);

@@ -130,7 +130,7 @@ namespace Rallanix.ViewModels.PrizeDeliveryInfo.Nicaragua
 
             var response = await request.Send();
 
-            if (response.AnswerCode != 0)
+            if (response.AnswerCode != ClientCode.CORRECT)
             {
                 Block = false;
                 ShowToastModal(AppResources.ExchangePrize, response.Message, ToastModal.Type.ERROR);
@@ -149,7 +149,7 @@ namespace Rallanix.ViewModels.PrizeDeliveryInfo.Nicaragua
             };
             var responseProfile = await requestProfile.Send();
             // A failed profile refresh is ignored; the exchange has already succeeded.
-            if (responseProfile.AnswerCode == 0)
+            if (responseProfile.AnswerCode == ClientCode.CORRECT)
             {
                 CustomerProfile.Instance.SetInfoFromCustomer(responseProfile.Customer);
             }
