@@ -33,7 +33,6 @@ namespace Rallanix.Control
             var trigger = new MultiTrigger(typeof(Button));
             foreach (var item in conditions)
             {
-                var value = Convert.ChangeType(item.Value, item.Value.GetType());
                 // Binds to the entry's IsValid property; the trigger setter applies only when all
                 // of these bindings are true at once.
                 var bindingCondition = new BindingCondition()

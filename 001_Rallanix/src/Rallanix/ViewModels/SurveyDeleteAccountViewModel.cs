@@ -401,7 +401,7 @@ namespace Rallanix.ViewModels
             {
                 // The dynamic cast dispatches Validate to the entry's runtime type, so RadioEntry
                 // uses its own rule.
-                dynamic entry = Convert.ChangeType(item.Entry, item.Entry.GetType());
+                dynamic entry = item.Entry;
 
                 if (item.Entry.GetType().ToString().Contains(nameof(BaseEntry)))
                 {

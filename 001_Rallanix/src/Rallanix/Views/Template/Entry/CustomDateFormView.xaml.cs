@@ -49,12 +49,12 @@ namespace Rallanix.Views.Template.Entry
 		{
 			var control = (CustomDateFormView)bindable;
 
-			// A null Field is ignored, since GetType is called on the new value. Label, Required
+			// A null Field is ignored. Label, Required
 			// and Validate are resolved at run time on whatever type is passed, so any object
 			// exposing those members works here.
 			if (newValue == null)
 				return;
-			dynamic info = Convert.ChangeType(newValue, newValue.GetType());
+			dynamic info = newValue;
 			control.title.Text = info.Label;
 
 			control.required.IsVisible = info.Required;

@@ -82,7 +82,7 @@ namespace Rallanix.Views.Template.Entry
                 return;
             // The model is handled as dynamic, so Label, Required and Validate are looked up at
             // run time on the actual type of the bound object.
-            dynamic fieldModel = Convert.ChangeType(newValue, newValue.GetType());
+            dynamic fieldModel = newValue;
             // The caption comes from the model. A later LabelText assignment overwrites it, and
             // the reverse is also true, so whichever was set last is what shows.
             control.title.Text = fieldModel.Label;

@@ -98,7 +98,7 @@ namespace Rallanix.Views.Template.Entry
             editor.required.IsVisible = ((Model.Entry.BaseEntry)newValue).Required;
             // Validate is bound dynamically, so the call resolves against the runtime type of the
             // assigned entry, not against BaseEntry.
-            dynamic baseEntry = Convert.ChangeType(newValue, newValue.GetType());
+            dynamic baseEntry = newValue;
             // A null Description leaves the description label as it was, so a description shown
             // for an earlier entry stays visible.
             if (((Model.Entry.BaseEntry)newValue).Description != null)

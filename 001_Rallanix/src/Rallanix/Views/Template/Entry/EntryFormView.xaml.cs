@@ -191,7 +191,7 @@ namespace Rallanix.Views.Template.Entry
             {
                 return;
             }
-            dynamic baseEntry = Convert.ChangeType(newValue, newValue.GetType());
+            dynamic baseEntry = newValue;
 
             entryForm.title.Text = baseEntry.Label;
             entryForm.required.IsVisible = baseEntry.Required;

@@ -93,7 +93,7 @@ namespace Rallanix.Views.Template.Entry
             {
                 return;
             }
-            dynamic baseEntry = Convert.ChangeType(newValue, newValue.GetType());
+            dynamic baseEntry = newValue;
 
             s.title.Text = baseEntry.Label;
             s.required.IsVisible = baseEntry.Required;
