@@ -127,6 +127,19 @@ public class ProfileTests(AppFixture app)
         Assert.IsType<MyAccountPage>(await app.Shown());
     }
 
+    [Fact]
+    public async Task ACustomerOfNoKnownCategoryOrCountryGetsTheFinalUsersIds()
+    {
+        await app.LogoutAsync();
+        foreach (var category in new[] { "9", null })
+        {
+            var customer = new bravovan.Model.Customer { Category = category, Privacy = new Rallanix.WSClient.Model.CustomerLoginPrivacy() };
+            await app.Main(() => { CustomerProfile.Instance.DeleteAccountId = 31; CustomerProfile.Instance.SetInfoFromCustomer(customer); });
+            await app.WaitFor(() => CustomerProfile.Instance.DeleteAccountId == 21, "the final user's ids for category " + category, 10);
+        }
+        await app.Main(() => CustomerProfile.Instance.CleanCustomer());
+    }
+
     private async Task<SurveyDeleteAccountModalPage> ConfirmDelete(Action open)
     {
         await app.Main(open);

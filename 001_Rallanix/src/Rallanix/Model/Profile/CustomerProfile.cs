@@ -169,11 +169,11 @@ namespace Rallanix.Model.Profile
             PointsToExpire = (int)customer.PointsToExpire;
             Address = customer.Address + " " + customer.AddressNumber;
             Zip = customer.Zip;
-            // Country is read with .Value, so a null country here throws instead of defaulting.
-            Country = customer.Country.Value;
+            // A null country gives 0, the value a signed-out profile holds.
+            Country = customer.Country ?? 0;
 
-            // Geography ids are only overwritten when present, so a missing level keeps the
-            // previous member's value.
+            // Geography ids are only overwritten when present, so a missing level keeps the value
+            // held (0 after a sign-out).
             if (customer.GeoLevel1.HasValue)
                 StateId = customer.GeoLevel1.Value;
             if (customer.GeoLevel2.HasValue)
@@ -212,13 +212,13 @@ namespace Rallanix.Model.Profile
             };
             var responsegetCategories = await get.Send();
 
-            // Category holds the category id as text; long.Parse throws if it is null or not
-            // numeric, and no match leaves category null.
-            Category category = responsegetCategories.CategoryList.FirstOrDefault(x => x.Id == long.Parse(Category));
+            // Category holds the category id as text; a null or non-numeric id, a failed request or
+            // no match leaves category null, and the member gets the final user's ids.
+            Category category = long.TryParse(Category, out long categoryId) ? responsegetCategories.CategoryList?.FirstOrDefault(x => x.Id == categoryId) : null;
 
             // Dealer is checked before seller, so a category flagged as both gets the distributor
             // ids.
-            if (category.Flags.DealerCategory)
+            if (category?.Flags.DealerCategory == true)
             {
                 DeleteAccountId = Configuration.Configuration.Instance.DISTRIBUTOR_USER_DELETE_ACCOUNT_ID;
                 RequestDeleteAccountId = Configuration.Configuration.Instance.DISTRIBUTOR_USER_REQUEST_DELETE_ACCOUNT_ID;
@@ -226,7 +226,7 @@ namespace Rallanix.Model.Profile
                 DeleteAccountDateId = Configuration.Configuration.Instance.DISTRIBUTOR_USER_DELETE_ACCOUNT_DATE_ID;
                 TyCId = Configuration.Configuration.Instance.DISTRIBUTOR_USER_TYC_ID;
             }
-            else if (category.Flags.SellerCategory)
+            else if (category?.Flags.SellerCategory == true)
             {
                 DeleteAccountId = Configuration.Configuration.Instance.SELLER_USER_DELETE_ACCOUNT_ID;
                 RequestDeleteAccountId = Configuration.Configuration.Instance.SELLER_USER_REQUEST_DELETE_ACCOUNT_ID;
@@ -244,8 +244,8 @@ namespace Rallanix.Model.Profile
             }
         }
         /// <summary>
-        /// Resets the profile on sign-out; the geography, deletion, terms and dynamic-field values
-        /// are left as they were.
+        /// Resets the profile on sign-out; the deletion, terms and dynamic-field values are left as
+        /// they were.
         /// </summary>
         public void CleanCustomer()
         {
@@ -261,6 +261,9 @@ namespace Rallanix.Model.Profile
             Address = null;
             Zip = null;
             Country = 0;
+            StateId = 0;
+            DelegationId = 0;
+            ColonyId = 0;
             Gender = null;
             AcceptPromotions = false;
             AcceptTerms = false;
