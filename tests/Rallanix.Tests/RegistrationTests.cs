@@ -56,7 +56,8 @@ public class RegistrationTests(AppFixture app)
     public async Task PreloadedCustomerActivatesTheAccountAndLogsIn()
     {
         var pre = AddCustomer(areaStatus: 0, password: null);
-        lock (BackendServer.Store.Lock) pre.Promotions = false;
+        // A stored third level (colony) that the form has no list for.
+        lock (BackendServer.Store.Lock) { pre.Promotions = false; pre.Geo3 = 20101; }
         var (page, _, _) = await OpenRegistration(pre.IdentityCard);
         var vm = page.ViewModel;
         Assert.Equal("Rosa", await app.Main(() => vm.CustomerData.Name.Value));

@@ -205,9 +205,9 @@ namespace Rallanix.ViewModels
                 }
                 if ((profile.PersonalInfo.GeoLevel3 ?? 0) != 0)
                 {
-                    // Colonies is never filled in this class, so this lookup only finds what
-                    // another caller has added.
-                    CustomerData.Colony.Value = Colonies.Where(it => it.Id == profile.PersonalInfo.GeoLevel3.Value).First();
+                    // Colonies is never filled in this class, so the colony stays unset unless
+                    // another caller has added it.
+                    CustomerData.Colony.Value = Colonies.Where(it => it.Id == profile.PersonalInfo.GeoLevel3.Value).FirstOrDefault();
                 }
             }
 
