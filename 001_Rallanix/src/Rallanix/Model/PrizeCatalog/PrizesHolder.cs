@@ -34,10 +34,10 @@ namespace Rallanix.Model.PrizeCatalog
             }
             set
             {
-                // Subscribers are notified before the new value is stored, so a handler reading
-                // IsSearching during the event still sees the previous value.
-                _statusChanged?.Invoke(this, null);
+                // The new value is stored before subscribers are notified, so a handler reading
+                // IsSearching during the event sees it.
                 _isSearching = value;
+                _statusChanged?.Invoke(this, null);
             }
         }
 
