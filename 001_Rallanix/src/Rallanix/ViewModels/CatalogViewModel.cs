@@ -161,9 +161,8 @@ namespace Rallanix.ViewModels
                 Prizes.Clear();
                 Prizes.AddRange(FilteredPrizes.Take(20));
             });
-            // Reads Count before the queued Clear and AddRange may have run, so it can reflect the
-            // old list.
-            ShowMessage = Prizes.Count == 0;
+            // Read from the filtered list, as the queued Clear and AddRange may not have run yet.
+            ShowMessage = FilteredPrizes.Count == 0;
         }
 
         private void UpdateFilter()
